@@ -1,4 +1,4 @@
-using SQLite4Unity3d;
+using SQLite;
 
 /// <summary>
 /// One progress row per level, keyed by level_id; flags are stored as ints because of the SQLite

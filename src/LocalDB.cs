@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System;
 using System.Data;
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 using System.Linq;
 using System.IO;
 using SimpleJSON;
-using RoboRyanTron.Unite2017.Variables;
 using UnityEngine.Networking;
 using DigIt;
 
@@ -519,7 +518,7 @@ public class LocalDB
                 return 0;
             }
 
-            var release_date = System.Convert.ToDateTime(json["release_date"]);
+            var release_date = System.Convert.ToDateTime((string)json["release_date"]);
             return (int) (release_date - DateTime.UtcNow).TotalSeconds;
         }
     }
@@ -1015,6 +1014,28 @@ public class LocalDB
             .OrderBy(x => x.sort_order);        
     }
     
+    /// <summary>
+    /// The name the level plate shows: the level's number in its stage, as the stage's level
+    /// cells number it.
+    /// </summary>
+    public string GetNameOfLevel(int level_id)
+    {
+        Level level = GetLevelForID(level_id);
+        int number = 1;
+        if (level != null)
+        {
+            foreach (Level stageLevel in GetStageLevels(level.stage_id))
+            {
+                if (stageLevel.id == level_id)
+                {
+                    break;
+                }
+                number++;
+            }
+        }
+        return number + ".";
+    }
+
     public LevelStats GetLevelStats(int level_id)
     {
         return _connection.Table<LevelStats>().Where(x => x.level_id == level_id).FirstOrDefault();

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DigIt;
-using LocalDB;
+using static LocalDB;
 
 public class StageGridScript : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DigIt;
-using LocalDB;
+using static LocalDB;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DigIt;
-using LocalDB;
+using static LocalDB;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DigIt;
 
 public class StarParty : MonoBehaviour
 {

@@ -127,9 +127,9 @@ namespace DigIt
 				GameManager.instance = this;
 			
 				if(Debug.isDebugBuild){
-					server_url = DigIt.GameGlobals.server_url_development;
+					server_url = GameGlobals.server_url_development;
 				}else{
-					server_url = DigIt.GameGlobals.server_url_release;
+					server_url = GameGlobals.server_url_release;
 				}
 				
 				UIManager.StateDidChange(GameState.loading);			
@@ -417,7 +417,7 @@ namespace DigIt
 				levelObjects.Add(baskObj);
 				if(level_id == mainMenuLevelID){
 					// outback corners of easter egg level need to be filled up
-					if(b.basketPos.y < 0 && b.ballColor == BallItem.BallColor.White){
+					if(b.basketPos.y < 0 && b.ballColor == BallColor.White){
 						// A white ball's basket below y 0 on the menu level is moved to a fixed
 						// spot.
 						baskObj.transform.position = new Vector3(35f, 10, 2+z);
@@ -1330,13 +1330,13 @@ namespace DigIt
 				foreach(SolutionPlayback spFrame in playbackFrames[solutionPlaybackIndex].pList){
 					
 					switch(spFrame.action){
-						case DigIt.PlaybackAction.Default:
+						case PlaybackAction.Default:
 							obstaclesParent.BroadcastMessage("Playback", spFrame, SendMessageOptions.DontRequireReceiver);
 							ballsParent.BroadcastMessage("Playback", spFrame);
 							
 						break;
 						
-						case DigIt.PlaybackAction.Explode:
+						case PlaybackAction.Explode:
 							// find bomb to explode and do that
 							foreach(GameObject go in levelObjects){
 								if(go.GetComponent<BombScript>() != null){
@@ -1350,7 +1350,7 @@ namespace DigIt
 						break;
 						
 						
-						case DigIt.PlaybackAction.Bump:
+						case PlaybackAction.Bump:
 							// find bumper to bump
 							foreach(GameObject go in levelObjects){
 								if(go.GetComponent<BumperScript>() != null){
@@ -1363,7 +1363,7 @@ namespace DigIt
 							}
 						break;
 						
-						case DigIt.PlaybackAction.EnterBasket:
+						case PlaybackAction.EnterBasket:
 							// find ball that entered the basket
 							foreach(GameObject go in levelObjects){
 								if(go.GetComponent<BallScript>() != null){
@@ -1808,7 +1808,7 @@ namespace DigIt
 						UIManager.instance.LevelCompleted(playerData.level_id, firstSolve);
 						AnalyticsManager.instance.LevelCompleted();
 						// unlock next level
-						int nextLevelID = localDB.FindNextLevelIDInStage(playerData.level_id);
+						int nextLevelID = localDB.FindNextLevelIDInStage(playerData.level_id, true);
 						if(nextLevelID != 0){
 								localDB.UnlockLevel(nextLevelID,true);
 						}
@@ -1877,7 +1877,7 @@ namespace DigIt
 	}
 	
 	public void LevelUp(bool showAd){
-		int nextLevelId = localDB.FindNextLevelIDInStage(playerData.level_id);
+		int nextLevelId = localDB.FindNextLevelIDInStage(playerData.level_id, true);
 		Debug.Log ("LevelUp.nextLevel:"+nextLevelId);
 		if(nextLevelId != 0){
 			SwitchToLevel(nextLevelId);
@@ -1897,7 +1897,7 @@ namespace DigIt
 		// first report skip
 		localDB.ReportLevelSkipped(playerData.level_id);
 		
-		int nextLevelId = localDB.FindNextLevelIDInStage(playerData.level_id);
+		int nextLevelId = localDB.FindNextLevelIDInStage(playerData.level_id, true);
 		instance.localDB.UnlockLevel(nextLevelId,true);
 		instance.LevelUp(false);
 		UIManager.StateDidChange(GameState.gameView);
@@ -2040,7 +2040,7 @@ namespace DigIt
 
 		string solJson = JsonUtility.ToJson(solution);
 
-		localDB.UpdateSolution(levelData.level_id, solJson, localDB.GetVersion("solutions"));
+		localDB.UpdateSolution(levelData.level_id, solJson, localDB.GetVersion("solutions"), 0);
 		
 		RestartLevel();
 	}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine (not the engine itself): the screen's size in pixels, set by the host.
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get; internal set; } = 1080;
+		public static int height { get; internal set; } = 1920;
+	}
+}
