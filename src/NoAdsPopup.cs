@@ -13,6 +13,7 @@ public class NoAdsPopup : ViewScript, IPurchaseDelegate {
 	public override void Awake(){
 		instance = this;
 		base.Awake();
+		VoodooSauce.RegisterPurchaseDelegate(this);
 	}
 
 	public override void Show(){

@@ -1160,9 +1160,9 @@ namespace DigIt
 		}
 
 		
-		// Moved phases are ignored; cutting happens only for Began and Stationary phases that
+		// A finger at rest has nothing new to cut; cutting happens for Began and Moved phases that
 		// reach the code below.
-		if(touch.phase == TouchPhase.Moved){
+		if(touch.phase == TouchPhase.Stationary){
 			tutHand.SetBool("Pressed",false);
 			return;
 		}

@@ -1,12 +1,16 @@
-// Stand-in for the VoodooSauce SDK (ads, purchases, cohorts): ads finish at once, the store answers unpaid.
+// Stand-in for the VoodooSauce SDK (ads, purchases, cohorts): ads are always ready and play to their
+// end, the store answers unpaid.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-// What the store tells the game about purchases (it never reports its start-up).
+// What the store tells the game: its start-up and the purchases.
 public interface IPurchaseDelegate
 {
+	void OnInitializeSuccess();
+	void OnInitializeFailure(InitializationFailureReason reason);
 	void OnPurchaseComplete(string product_id);
 	void OnPurchaseFailure(string product_id, PurchaseFailureReason reason);
 }
@@ -18,6 +22,9 @@ public static class VoodooSauce
 
 	// Height in pixels that the banner reports when it shows.
 	private const float bannerHeight = 150f;
+
+	// How long an interstitial plays before it is closed, in real time as on a device.
+	private const float interstitialSeconds = 3f;
 
 	private static readonly List<IPurchaseDelegate> purchaseDelegates = new List<IPurchaseDelegate>();
 
@@ -49,7 +56,39 @@ public static class VoodooSauce
 	{
 		Debug.Log("VoodooSauce.ShowInterstitial ignoreConditions:" + ignoreConditions);
 		if (onClosed != null)
+			Runner.Run(Runner.Interstitial(onClosed));
+	}
+
+	// The SDK's native side, working over frames
+	private class Runner : MonoBehaviour
+	{
+		public static void Run(IEnumerator work)
+		{
+			Runner runner = new GameObject("VoodooSauce").AddComponent<Runner>();
+			runner.StartCoroutine(runner.Then(work));
+		}
+
+		IEnumerator Then(IEnumerator work)
+		{
+			while (work.MoveNext())
+				yield return work.Current;
+			Destroy(gameObject);
+		}
+
+		public static IEnumerator Interstitial(Action onClosed)
+		{
+			yield return new WaitForSecondsRealtime(interstitialSeconds);
+			Debug.Log("VoodooSauce: interstitial closed");
 			onClosed();
+		}
+
+		// The store is ready a frame after a delegate registers
+		public static IEnumerator InitializeStore(IPurchaseDelegate purchaseDelegate)
+		{
+			yield return null;
+			Debug.Log("VoodooSauce: store initialized");
+			purchaseDelegate.OnInitializeSuccess();
+		}
 	}
 
 	public static bool IsRewardedVideoAvailable()
@@ -93,8 +132,13 @@ public static class VoodooSauce
 	public static void RegisterPurchaseDelegate(IPurchaseDelegate purchaseDelegate)
 	{
 		Debug.Log("VoodooSauce.RegisterPurchaseDelegate");
+		// Delegates of a scene that is gone hear nothing more.
+		purchaseDelegates.RemoveAll(d => d is UnityEngine.Object o && o == null);
 		if (!purchaseDelegates.Contains(purchaseDelegate))
+		{
 			purchaseDelegates.Add(purchaseDelegate);
+			Runner.Run(Runner.InitializeStore(purchaseDelegate));
+		}
 	}
 
 	// The store has no prices to show.

@@ -13,10 +13,12 @@ namespace UnityEngine
 
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
-		// How the engine logs an exception thrown by a script's message
+		// How the engine logs an exception thrown by a script's message: what and where, on one line
 		internal static void LogException(Exception e)
 		{
-			Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+			string trace = e.StackTrace ?? "";
+			int end = trace.IndexOf('\n');
+			Console.WriteLine(e.GetType().Name + ": " + e.Message + " " + (end < 0 ? trace : trace.Substring(0, end)).Trim());
 		}
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (not the engine itself): a scene object with its components.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -92,6 +94,15 @@ namespace UnityEngine
 			return default(T);
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in components)
+				if (c is T t)
+					found.Add(t);
+			return found.ToArray();
+		}
+
 		// This object's and its children's components, depth first, on active objects only
 		public T[] GetComponentsInChildren<T>()
 		{
@@ -118,11 +129,14 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		internal Component AddComponent(Type type)
+		public Component AddComponent(Type type)
 		{
 			if (typeof(Transform).IsAssignableFrom(type))
 				return m_Transform.GetType() == type ? m_Transform : Transform.Replace(m_Transform, type);
-			Component c = (Component)Activator.CreateInstance(type, true);
+			// A script with no constructor without arguments is made without one, as the engine does
+			Component c = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? (Component)Activator.CreateInstance(type, true)
+				: (Component)RuntimeHelpers.GetUninitializedObject(type);
 			Attach(c);
 			if (activeInHierarchy)
 				Engine.Enable(c);

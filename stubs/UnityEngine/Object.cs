@@ -31,6 +31,18 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
+		// The components T of the scene's objects (not of prefab assets), active ones only unless asked
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+		{
+			System.Collections.Generic.List<T> found = new System.Collections.Generic.List<T>();
+			foreach (GameObject go in Engine.objects)
+				if (!go.destroyed && !go.isAsset && (includeInactive || go.activeInHierarchy))
+					foreach (Component c in go.components)
+						if (c is T t && !c.destroyed)
+							found.Add(t);
+			return found.ToArray();
+		}
+
 		// A copy of a GameObject tree (from the object or one of its components): see Cloner
 		public static T Instantiate<T>(T original) where T : Object
 		{

@@ -6,7 +6,8 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] mats = new Material[0];
-		bool instanced;
+		// A copy shares the materials until it reads its own, as in Unity
+		[System.NonSerialized] bool instanced;
 		MaterialPropertyBlock block;
 
 		// As Unity: the first read gives this renderer its own copies of the shared materials

@@ -46,7 +46,7 @@ namespace UnityEngine
 			SetParent(p, true);
 		}
 
-		internal void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, m_Parent))
 				return;
