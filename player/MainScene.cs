@@ -46,8 +46,9 @@ public static class MainScene
 
 		// The Game Manager with the app's services
 		GameObject gmObject = Make("Game Manager", null);
-		GameManager gm = gmObject.AddComponent<GameManager>();
+		// The language is set (LocalizationManager.Start) before the game syncs its texts (GameManager.Start)
 		gmObject.AddComponent<LocalizationManager>();
+		GameManager gm = gmObject.AddComponent<GameManager>();
 		gmObject.AddComponent<PrefabManager>();
 		gmObject.AddComponent<OptimizeFPS>();
 		BuildSettings build = gmObject.AddComponent<BuildSettings>();

@@ -174,6 +174,14 @@ namespace DigIt
 		}
 		
 		private void SyncAllData(){
+			lastSync = Time.time;
+			localDB.SignIn();
+			localDB.SyncAppConfig();
+			localDB.SyncLevels(localDB.GetVersion("levels"));
+			localDB.SyncSolutions(localDB.GetVersion("solutions"));
+			localDB.SyncStages(localDB.GetVersion("stages"));
+			localDB.SyncProducts(localDB.GetVersion("products"));
+			LocalizationManager.instance.SyncLocalization(localDB.GetVersion("localization"));
 		}
 		
 		private void InitLocalDB(){

@@ -133,13 +133,25 @@ namespace UnityEngine
 		{
 			if (typeof(Transform).IsAssignableFrom(type))
 				return m_Transform.GetType() == type ? m_Transform : Transform.Replace(m_Transform, type);
-			// A script with no constructor without arguments is made without one, as the engine does
-			Component c = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? (Component)Activator.CreateInstance(type, true)
-				: (Component)RuntimeHelpers.GetUninitializedObject(type);
+			Component c = Create(type);
 			Attach(c);
 			if (activeInHierarchy)
 				Engine.Enable(c);
+			return c;
+		}
+
+		// A script with no constructor without arguments is made without one, as the engine does: only
+		// the bases that have one are set up
+		static Component Create(Type type)
+		{
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null)
+				return (Component)Activator.CreateInstance(type, true);
+			Component c = (Component)RuntimeHelpers.GetUninitializedObject(type);
+			Type t = type.BaseType;
+			while (t.GetConstructor(any, null, Type.EmptyTypes, null) == null)
+				t = t.BaseType;
+			t.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(c, null);
 			return c;
 		}
 

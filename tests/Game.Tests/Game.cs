@@ -46,4 +46,21 @@ static class Game
 	{
 		return view.container.activeInHierarchy;
 	}
+
+	// What the game logs while the action runs
+	public static string Logged(Action action)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using DigIt;
 using UnityEngine;
@@ -60,19 +58,9 @@ public class HintTests
 		Player player = Game.Launch();
 		GameManager.instance.playerData.SetSolutions(0);
 		player.Move("tap PlayButton");
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			player.Move("tap HintButton");
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		string log = Game.Logged(() => player.Move("tap HintButton"));
 
-		Assert.Contains("showVideo", log.ToString());
+		Assert.Contains("showVideo", log);
 		Assert.Equal(0, GameManager.instance.playerData.solutions);
 		Assert.Equal(1, Game.DB.GetLevelStats(1000).solution_unlocked);
 		Assert.True(GameManager.instance.isPlayingSolution);
