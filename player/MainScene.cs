@@ -559,10 +559,10 @@ public static class MainScene
 		Place(view.body.transform, 0f, 0f, 800f, 200f);
 		view.okButton = Button("OKButton", container, view.OKButtonTapped);
 		Place(view.okButton.transform, 200f, -250f, 360f, 140f);
-		view.okButtonLabel = Localized(Label("Text", view.okButton.transform), "OK", "OK");
+		view.okButtonLabel = Label("Text", view.okButton.transform, "OK");
 		view.cancelButton = Button("CancelButton", container, view.CancelButtonTapped);
 		Place(view.cancelButton.transform, -200f, -250f, 360f, 140f);
-		view.cancelButtonLabel = Localized(Label("Text", view.cancelButton.transform), "Cancel", "Cancel");
+		view.cancelButtonLabel = Label("Text", view.cancelButton.transform, "Cancel");
 	}
 
 	// The consent view in EU regions: OK, the terms, and decline once the terms were opened
