@@ -24,6 +24,7 @@ public static class LevelPickerScene
 		Slider slider = sliderRect.GetComponent<Slider>();
 		slider.minValue = 1;
 		slider.maxValue = 20;
+		slider.onValueChanged.AddListener(delegate { picker.SetLevel(); });
 		picker.slider = slider;
 
 		picker.label = Label("Label", root);

@@ -11,14 +11,13 @@ public class LevelPickerTests
 		LevelPicker picker = Player.Find<LevelPicker>("LevelPicker");
 		Assert.Equal("关卡 1", picker.label.text);
 
-		// The slider's value-changed event calls SetLevel
-		picker.slider.value = 7;
-		picker.SetLevel();
+		// 260 of the slider's 800 pixels move it by 6.2 of its 19 steps
+		player.Move("drag Slider 260");
 		Assert.Equal("关卡 7", picker.label.text);
 
 		player = Player.Launch(player.options);
 		picker = Player.Find<LevelPicker>("LevelPicker");
-		Assert.Equal(7f, picker.slider.value);
+		Assert.Equal(7f, picker.slider.value, 0);
 		Assert.Equal("关卡 7", picker.label.text);
 
 		player.Move("tap PlayButton");

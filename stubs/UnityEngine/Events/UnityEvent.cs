@@ -1,9 +1,10 @@
-// Stand-in for the Unity engine (not the engine itself): UnityEvent and UnityAction, the listeners of a UI event.
+// Stand-in for the Unity engine (not the engine itself): UnityEvent and UnityAction, the listeners of a UI event (with or without a value).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
 
 	public class UnityEvent
 	{
@@ -18,6 +19,19 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction call in listeners.ToArray())
 				call();
+		}
+	}
+
+	public class UnityEvent<T0>
+	{
+		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in listeners.ToArray())
+				call(arg0);
 		}
 	}
 }
