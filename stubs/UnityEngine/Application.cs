@@ -31,19 +31,16 @@ namespace UnityEngine
 		public static string dataPath { get; internal set; } = defaultRoot + "/data";
 		public static int targetFrameRate { get; set; } = -1;
 
-		internal static bool quitRequested;
-
 		// Nothing is opened: the URL is logged
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
-		// Logged; the host sees EngineHost.QuitRequested and stops
+		// Nothing quits: the call is logged
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
-			quitRequested = true;
 		}
 
 		internal static void Reset()
@@ -55,7 +52,6 @@ namespace UnityEngine
 			persistentDataPath = defaultRoot + "/persistent";
 			dataPath = defaultRoot + "/data";
 			targetFrameRate = -1;
-			quitRequested = false;
 		}
 	}
 }

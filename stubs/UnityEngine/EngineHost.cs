@@ -13,12 +13,10 @@ namespace UnityEngine
 		// A scene that SceneManager.LoadScene(name) loads: build makes its objects
 		public static void AddScene(string name, Action build) { Engine.scenes[name] = build; }
 
-		// Loads a registered scene at once, as LoadScene(build)
+		// Loads a registered scene at once: destroys the current scene's objects, runs its build (no
+		// script message runs meanwhile), then sends Awake and OnEnable to the new active objects; Start
+		// comes before their first Update
 		public static void LoadScene(string name) { Engine.LoadScene(Engine.scenes[name], name, false); }
-
-		// Destroys the current scene's objects, runs build (no script message runs meanwhile), then
-		// sends Awake and OnEnable to the new active objects; Start comes before their first Update
-		public static void LoadScene(Action build) { Engine.LoadScene(build, null, false); }
 
 		// The name of the scene loaded last (null for one loaded without a name)
 		public static string SceneName { get { return Engine.sceneName; } }
@@ -117,14 +115,5 @@ namespace UnityEngine
 			get { return Application.productName; }
 			set { Application.productName = value; }
 		}
-
-		public static SystemLanguage SystemLanguage
-		{
-			get { return Application.systemLanguage; }
-			set { Application.systemLanguage = value; }
-		}
-
-		// Set once the game has called Application.Quit
-		public static bool QuitRequested { get { return Application.quitRequested; } }
 	}
 }

@@ -48,10 +48,8 @@ namespace UnityEngine
 		public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.white; }
 
 		public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
-		public Vector2 GetTextureScale(string name) { return scales.TryGetValue(name, out Vector2 v) ? v : Vector2.one; }
 
 		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
 	}
 
 	public sealed class MaterialPropertyBlock
@@ -59,6 +57,5 @@ namespace UnityEngine
 		internal readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public void SetColor(string name, Color value) { colors[name] = value; }
-		public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
 	}
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
 				ignoredPairs.Remove(PairKey(layer1, layer2));
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-		{
-			return ignoredPairs.Contains(PairKey(layer1, layer2));
-		}
-
 		static long PairKey(int a, int b)
 		{
 			return a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;

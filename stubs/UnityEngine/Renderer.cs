@@ -59,15 +59,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, Color> kv in properties.colors)
 				block.colors[kv.Key] = kv.Value;
 		}
-
-		// Copies the block last set into dest
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			dest.colors.Clear();
-			if (block != null)
-				foreach (KeyValuePair<string, Color> kv in block.colors)
-					dest.colors[kv.Key] = kv.Value;
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -90,7 +81,6 @@ namespace UnityEngine
 		}
 
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 	}
 
 	public sealed class TrailRenderer : Renderer

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return m_Parent; } }
 
-		public int childCount { get { return children.Count; } }
-
 		public Transform GetChild(int index) { return children[index]; }
 
 		// A descendant by a path of child names "A/B", active or not
