@@ -12,6 +12,8 @@ public class AnalyticsManager : MonoBehaviour {
 	[HideInInspector]
 	public int day;		// days since the first launch, 0 on the first day
 
+	int level_id;		// the level started last: a skip reports it after the next one is set up
+
 	void Awake() {
 		instance = this;
 		string firstLaunch = PlayerPrefs.GetString("first_launch", "");
@@ -39,6 +41,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 
 	public void LevelStart() {
+		level_id = GameManager.instance.playerData.level_id;
 		LogLevelEvent("LevelStart");
 	}
 
@@ -55,7 +58,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 
 	public void LevelRestart(float timeSpent) {
-		LogCustomEvent("LevelRestart", new Dictionary<string, object> { { "level_id", GameManager.instance.playerData.level_id }, { "time_spent", timeSpent } });
+		LogCustomEvent("LevelRestart", new Dictionary<string, object> { { "level_id", level_id }, { "time_spent", timeSpent } });
 	}
 
 	public void AllLevelsCompleted(int levels, int timeSpent) {
@@ -71,7 +74,7 @@ public class AnalyticsManager : MonoBehaviour {
 	}
 
 	void LogLevelEvent(string eventName) {
-		LogCustomEvent(eventName, new Dictionary<string, object> { { "level_id", GameManager.instance.playerData.level_id } });
+		LogCustomEvent(eventName, new Dictionary<string, object> { { "level_id", level_id } });
 	}
 
 	public void LogCustomEvent(string eventName, Dictionary<string, object> parameters = null) {
