@@ -56,12 +56,7 @@ namespace UnityEngine
 				float t = FirstCircleContact(origin, dir, distance, radius, lo, hi);
 				if (float.IsNaN(t))
 					continue;
-				Vector2 centre = origin + dir * t;
-				Vector2 point = ClosestOnBox(centre, lo, hi);
-				Vector2 normal = (centre - point).normalized;
-				if (normal == Vector2.zero)
-					normal = -dir;
-				hits.Add(new RaycastHit2D { collider = c, point = point, normal = normal, distance = t });
+				hits.Add(Hit(c, origin + dir * t, dir, t, lo, hi));
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();
@@ -115,15 +110,20 @@ namespace UnityEngine
 				}
 				if (tIn > tOut)
 					continue;
-				Vector2 centre = origin + dir * tIn;
-				Vector2 point = ClosestOnBox(centre, lo, hi);
-				Vector2 normal = (centre - point).normalized;
-				if (normal == Vector2.zero)
-					normal = -dir;
-				hits.Add(new RaycastHit2D { collider = c, point = point, normal = normal, distance = tIn });
+				hits.Add(Hit(c, origin + dir * tIn, dir, tIn, lo, hi));
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();
+		}
+
+		// A cast's hit on a collider's bounds lo..hi, with the shape's centre there after distance t
+		static RaycastHit2D Hit(Collider2D c, Vector2 centre, Vector2 dir, float t, Vector2 lo, Vector2 hi)
+		{
+			Vector2 point = ClosestOnBox(centre, lo, hi);
+			Vector2 normal = (centre - point).normalized;
+			if (normal == Vector2.zero)
+				normal = -dir;
+			return new RaycastHit2D { collider = c, point = point, normal = normal, distance = t };
 		}
 
 		// The colliders a query sees: enabled on the scene's active objects, on a layer of the mask, within the depths,
