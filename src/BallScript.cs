@@ -141,7 +141,7 @@ public class BallScript : MonoBehaviour {
 			float minY = transform.position.y;
 			foreach ( BallItem ball in GameManager.instance.levelData.ballItems ) {
 				float basketY = ball.basketPos.y;
-				if ( !ballItem.isFull && ball.ballColor == ballItem.ballColor && basketY > minY ) {
+				if ( !ball.isFull && ball.ballColor == ballItem.ballColor && basketY > minY ) {
 					minY = basketY;
 				}
 			}

@@ -29,9 +29,7 @@ public class FuseScript : MonoBehaviour
 		float progress = 1.0f - 1.0f * step / (1.0f * explodeSteps);
 		rend.material.SetTextureOffset ("_MainTex", new Vector2 (1 - progress, 0));
 
-		float totalProgress = progress * points.Length;
-		// Clamping keeps both indices valid when progress is 1 and totalProgress equals
-		// points.Length.
+		float totalProgress = progress * (points.Length - 1);
 		int a = Mathf.Clamp (Mathf.FloorToInt (totalProgress), 0, points.Length - 1);
 		int b = Mathf.Clamp (Mathf.CeilToInt (totalProgress), 0, points.Length - 1);
 		float subProgress = RSMath.ProgressInIntervall (totalProgress, a, b);

@@ -21,6 +21,7 @@ public class NoAdsPopup : ViewScript, IPurchaseDelegate {
 		base.Show();
 	}
 	public void SkipLevelTapped(){
+		Hide();
 		DigIt.GameManager.instance.LevelUp(false);
 		UIManager.StateDidChange(GameState.gameView);
 	}

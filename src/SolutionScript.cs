@@ -118,9 +118,9 @@ public class SolutionScript : MonoBehaviour {
 			Vector2 dfp = dragList [fromIndex].ToVector2 ();
 			startTRN.position = new Vector3 (dfp.x,dfp.y,zPos);
 			startTRN.gameObject.SetActive (true);
-			// The end arrow needs two points to take its angle from; with two or fewer points it
-			// stays hidden.
-			if (pointCollection.Count > 2) {
+			// The end arrow needs two points to take its angle from; with fewer points it stays
+			// hidden.
+			if (pointCollection.Count > 1) {
 				Vector2 lfp = pointCollection [pointCollection.Count - 1];
 				endTRN.position = new Vector3 (lfp.x,lfp.y,zPos);
 				Vector2 lfp1 = pointCollection [pointCollection.Count - 2];

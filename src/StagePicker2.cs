@@ -161,9 +161,8 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 		width = rTRN.rect.width;
 		pos = rTRN.anchoredPosition;
 
-		// This checks the 1-based stage id against the count, so the last stage is also rejected
-		// and the view stays where it is.
-		if (trueStage >= stageSections.Count)
+		// A stage past the listed ones is rejected, and the view stays where it is.
+		if (index >= stageSections.Count)
 		{
 			Debug.Log("Stage index " + trueStage + " does not exist, for level id: " + GameManager.instance.playerData.level_id);
 			return;

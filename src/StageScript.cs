@@ -154,11 +154,12 @@ public class StageScript : MonoBehaviour
 					// first time the stage is unlocked
 					Debug.Log("Unlock first level in next stage");
                     GameManager.instance.localDB.UnlockLevel(level.id, true);
+                    level_stats.unlocked = 1;
                 }
 				unlocked = true;
 			}
 
-			// Stored stats then override the flags set above.
+			// Stored stats, with the unlock just written, then override the flags set above.
 			if (level_stats != null) {
                 unlocked = level_stats.unlocked > 0;
                 solved = level_stats.solved > 0;

@@ -53,6 +53,26 @@ public class HintTests
 	}
 
 	[Fact]
+	public void The_hint_of_a_two_point_path_shows_the_end_arrow_along_it()
+	{
+		Player player = Game.Launch();
+		Solution solution = new Solution();
+		SolutionSection section = new SolutionSection();
+		section.dragList.Add(new DragPos(new Vector2(20f, 60f)));
+		section.dragList.Add(new DragPos(new Vector2(21f, 59f)));
+		solution.sectionList.Add(section);
+		Game.DB.UpdateSolution(1000, JsonUtility.ToJson(solution), "2019-06-01 12:00:00", 1);
+		player.Move("tap PlayButton");
+
+		player.Move("tap HintButton");
+		player.Wait(0.2f);
+
+		Transform end = GameManager.instance.solutionArrow.endTRN;
+		Assert.True(end.gameObject.activeSelf);
+		Assert.Equal(315f, end.eulerAngles.z, 1);
+	}
+
+	[Fact]
 	public void Without_solutions_the_hint_asks_the_app_shell_for_a_video()
 	{
 		Player player = Game.Launch();

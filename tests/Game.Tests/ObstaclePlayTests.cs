@@ -118,6 +118,20 @@ public class ObstaclePlayTests
 	}
 
 	[Fact]
+	public void Halfway_through_the_burn_the_spark_is_halfway_along_the_fuse()
+	{
+		Player player = PlayLevel(1000);
+		FuseScript fuse = Player.Scene<BallScript>().Single().transform.Find("Fuse").GetComponent<FuseScript>();
+		fuse.gameObject.SetActive(true);
+		fuse.fuseOn = true;
+
+		player.Wait(6f);
+
+		Vector3 middle = (fuse.points[0].position + fuse.points[fuse.points.Length - 1].position) / 2f;
+		Assert.True((fuse.spark.position - middle).magnitude < 0.01f);
+	}
+
+	[Fact]
 	public void A_lit_fuse_explodes_its_ball()
 	{
 		Player player = PlayLevel(1000);

@@ -27,6 +27,19 @@ public class RestartAndSkipTests
 	}
 
 	[Fact]
+	public void Skip_level_in_the_no_ads_popup_closes_it_and_plays_the_next_level()
+	{
+		Player player = Game.Launch();
+		player.Move("tap PlayButton");
+		NoAdsPopup.instance.Show();
+
+		player.Move("tap SkipLevelButton");
+
+		Assert.False(Game.Showing(NoAdsPopup.instance));
+		Assert.Equal(1001, GameManager.instance.levelData.level_id);
+	}
+
+	[Fact]
 	public void In_a_skip_cohort_the_skip_button_appears_and_its_video_skips_the_level()
 	{
 		Player player = Game.Launch("--cohort", "Skip1");

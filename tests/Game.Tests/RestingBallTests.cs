@@ -45,6 +45,27 @@ public class RestingBallTests
 	}
 
 	[Fact]
+	public void A_ball_above_its_free_basket_is_not_lost_when_a_higher_basket_of_its_colour_is_full()
+	{
+		Player player = Game.Launch();
+		player.Move("tap PlayButton");
+		LevelData data = Game.DB.GetLevelDataForID(1003);
+		data.ballItems[1].ballColor = data.ballItems[0].ballColor;
+		data.ballItems[1].basketPos = new Vector2(30f, 40f);
+		GameManager.instance.SwitchToLevel(1003, data);
+		player.Wait(0.1f);
+		BallScript[] balls = data.ballItems.Select(item => Player.Scene<BallScript>().Single(b => b.ballItem == item)).ToArray();
+
+		RestAt(balls[1], new Vector2(30f, 40.67f));
+		player.Wait(0.1f);
+		Assert.True(data.ballItems[1].isFull);
+		RestAt(balls[0], new Vector2(10f, 30f));
+		player.Wait(0.1f);
+
+		Assert.Equal("Idle", GameManager.instance.restartButtonAnim.currentState);
+	}
+
+	[Fact]
 	public void An_iron_ball_coming_to_rest_in_a_cup_makes_the_restart_button_call_for_attention()
 	{
 		Player player = Game.Launch();

@@ -57,6 +57,34 @@ public class StageViewTests
 	}
 
 	[Fact]
+	public void A_stage_whose_required_score_is_reached_opens_its_first_cell_for_play()
+	{
+		Player player = Game.Launch();
+		Game.DB.ExecuteNonQuery("UPDATE Stage SET required_score_to_unlock=0 WHERE id=2");
+		player.Move("tap StageButton");
+		player.Wait(1f);
+
+		Assert.Equal(1, Game.DB.GetLevelStats(1004).unlocked);
+		Assert.Equal("play", Cell(1004).statusImage.sprite.name);
+		player.Move("tap level 1004");
+		Assert.Equal(1004, GameManager.instance.levelData.level_id);
+	}
+
+	[Fact]
+	public void Back_from_a_level_of_the_last_stage_scrolls_to_its_card()
+	{
+		Player player = OpenStages();
+		player.Move("tap level 1007 alt");
+		player.Move("tap level 1007");
+
+		player.Move("tap BackButton");
+		player.Wait(1f);
+
+		Assert.Equal(1f, Cell(1007).transform.localScale.x, 3);
+		Assert.True(Cell(1000).transform.localScale.x < 0.01f);
+	}
+
+	[Fact]
 	public void A_stage_released_within_hours_counts_down()
 	{
 		Player player = Game.Launch();
