@@ -318,7 +318,7 @@ public class BallScript : MonoBehaviour {
 		while ( elapsedTime < duration ) {
 			rollSource.volume = RSLerp.EaseInCubic( startVolume, 0f, elapsedTime, duration );
 			yield return new WaitForEndOfFrame();
-			elapsedTime = Mathf.Min( duration, elapsedTime + Time.fixedUnscaledDeltaTime );
+			elapsedTime = Mathf.Min( duration, elapsedTime + Time.unscaledDeltaTime );
 		}
 		rollSource.volume = 0f;
 	}
@@ -336,7 +336,7 @@ public class BallScript : MonoBehaviour {
 			float height = RSLerp.EaseOutBounce( startHeight, 1f, elapsedTime, duration );
 			scaleObject.localScale = Vector3.up * height + Vector3.right * width + Vector3.forward;
 			yield return new WaitForEndOfFrame();
-			elapsedTime = Mathf.Min( duration, elapsedTime + Time.fixedUnscaledDeltaTime );
+			elapsedTime = Mathf.Min( duration, elapsedTime + Time.unscaledDeltaTime );
 		}
 		scaleObject.localScale = Vector3.one;
 	}

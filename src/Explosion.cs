@@ -34,14 +34,17 @@ public class Explosion : MonoBehaviour {
 		// z is -1, in front of the canvas plane.
 		currentPos.z = -1f;
 		rTRN.anchoredPosition3D = currentPos;
-		// Destroyed after 3 s even if Grow never runs.
+		StartCoroutine( Grow() );
+		// Destroyed after 3 s even if Grow never finishes.
 		Destroy( gameObject, 3f );
 	}
 	
 	/// <summary>
-	/// Grows from 1 to 1.5 and fades out over 0.25 s, then destroys itself.
+	/// Grows from 1 to 1.5 times the size set in Show and fades out over 0.25 s, then destroys
+	/// itself.
 	/// </summary>
 	IEnumerator Grow() {
+		Vector3 scale = transform.localScale;
 		float elapsedTime = 0f;
 		float duration = 0.25f;
 		float startSize = 1f;
@@ -51,7 +54,7 @@ public class Explosion : MonoBehaviour {
 		while ( elapsedTime < duration ) {
 			value = RSLerp.EaseOutCubic( startSize, endSize, elapsedTime, duration );
 			alpha = RSLerp.EaseInCubic( 1f, 0f, elapsedTime, duration );
-			transform.localScale = Vector3.one * value;
+			transform.localScale = scale * value;
 			Color color = Color.white;
 			color.a = alpha;
 			image.color = color;

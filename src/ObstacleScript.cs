@@ -33,6 +33,8 @@ public class ObstacleScript : MonoBehaviour {
 		if(collision.relativeVelocity.magnitude < 1.0f)
 			return;
 		AudioClip [] usedClips = new AudioClip[0];
+		if(collision.collider.tag == "sand")
+			usedClips = sandClips;
 		if(collision.collider.tag == "soil")
 			usedClips = sandClips;
 		if(collision.collider.tag == "wood")
@@ -100,7 +102,7 @@ public class ObstacleScript : MonoBehaviour {
 		while(elapsedTime < duration){
 			rollSource.volume = RSLerp.EaseInCubic(startVolume, 0.0f, elapsedTime, duration);
 			yield return new WaitForEndOfFrame();
-			elapsedTime = Mathf.Min(duration, elapsedTime + Time.fixedUnscaledDeltaTime);
+			elapsedTime = Mathf.Min(duration, elapsedTime + Time.unscaledDeltaTime);
 		}
 		rollSource.volume = 0.0f;
 	}

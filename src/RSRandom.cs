@@ -48,14 +48,15 @@ public class RSRandom
 	// 产生0~1之间的小数
 	static float NextDouble()
 	{
-		return Generate () / 2147483647.0f;
+		// The top 24 bits fit a float exactly, so the largest value stays below 1.
+		return (Generate () >> 7) / 16777216.0f;
 	}
 
 	// biaozhun lmond fangfa
 	// 产生的随机数在0~2147483646之间
 	static uint Generate()
 	{
-		return seed = (seed * 16807) % 2147483647;
+		return seed = (uint)((ulong)seed * 16807 % 2147483647);
 	}
 
     public static int WeightedRandom (int min, int max, float gamma) {

@@ -167,6 +167,7 @@ public class SolutionScript : MonoBehaviour {
 			Vector2 last = dragList [iLast].ToVector2 ();
 			Vector2 i = dragList [fromIndex].ToVector2 ();
 			List<Vector2> pointCollection = new List<Vector2>();
+			pointCollection.Add (last);
 
 			// Walking backwards from the end keeps points that are more than 1.2 apart, so
 			// pointCollection runs from the end to the start.

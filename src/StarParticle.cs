@@ -134,7 +134,7 @@ public class StarParticle : MonoBehaviour
             transform.localScale = Vector3.one * value;
 
             yield return new WaitForEndOfFrame();
-            pastTime = Mathf.Min(duration, pastTime + Time.deltaTime);
+            pastTime = Mathf.Min(duration, pastTime + Time.unscaledDeltaTime);
         }
 
         Destroy(gameObject);

@@ -706,7 +706,7 @@ namespace DigIt
 						float r2 = Mathf.Max(0.5f, o.ballRadius);
 						theObject.transform.position = new Vector3(o.pos.x, o.pos.y,2);
 						theObject.transform.localScale = Vector3.one * r2 * 2;
-						theObject.GetComponent<Rigidbody2D>().mass = 1.2f * o.ballRadius;
+						theObject.GetComponent<Rigidbody2D>().mass = 1.2f * r2;
 						CutRoundHoleAt((Vector2) o.pos, r2 + 0.6f);
 					break;
 					
@@ -1974,6 +1974,10 @@ namespace DigIt
 		
 		LevelStats levelStats = localDB.GetLevelStats(playerData.level_id);
 		LocalDB.LevelSolution sol = localDB.GetLevelSolution(playerData.level_id);
+		// A level with no stored solution has no hint to play.
+		if(sol == null){
+			return;
+		}
 		
 		solution = JsonUtility.FromJson<Solution>(sol.solution);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DigIt;
 using UnityEngine;
@@ -70,6 +71,32 @@ public class HintTests
 		Transform end = GameManager.instance.solutionArrow.endTRN;
 		Assert.True(end.gameObject.activeSelf);
 		Assert.Equal(315f, end.eulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void The_hint_of_a_level_without_a_stored_solution_plays_nothing_and_spends_nothing()
+	{
+		Player player = Game.Launch();
+		Game.DB.ExecuteNonQuery("DELETE FROM LevelSolution WHERE level_id=1000");
+		player.Move("tap PlayButton");
+
+		player.Move("tap HintButton");
+
+		Assert.False(GameManager.instance.isPlayingSolution);
+		Assert.Equal(3, GameManager.instance.playerData.solutions);
+		Assert.Equal(0, Game.DB.GetLevelStats(1000).solution_unlocked);
+	}
+
+	[Fact]
+	public void The_drawn_path_puts_its_end_arrow_on_the_last_point()
+	{
+		Game.Launch();
+		List<DragPos> path = Enumerable.Range(0, 11).Select(i => new DragPos(new Vector2(20f, 60f - i))).ToList();
+
+		GameManager.instance.solutionArrow.UpdateArrow2(path, 0);
+
+		Transform end = GameManager.instance.solutionArrow.objects[0];
+		Assert.Equal(new Vector2(20f, 50f), (Vector2)end.position);
 	}
 
 	[Fact]

@@ -45,6 +45,10 @@ public class ObstaclePlayTests
 		Assert.True(area - Game.SoilArea() > 100f);
 		Assert.All(Player.Scene<BallScript>(), ball => Assert.NotEqual(Vector2.zero, ball.GetComponent<Rigidbody2D>().velocity));
 		Assert.NotEmpty(Player.Scene<Explosion>());
+
+		// The flash grows and fades in a quarter of a second, then is gone
+		player.Wait(0.5f);
+		Assert.Empty(Player.Scene<Explosion>());
 	}
 
 	[Fact]
