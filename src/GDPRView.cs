@@ -20,8 +20,8 @@ public class GDPRView : ViewScript
 
 		var country = PreciseLocale.GetRegion();
 
-		// Consent is asked only in these listed regions and only until either button stores
-		// GDPR=1.
+		// Consent is asked only in these listed regions and only until either button stores an
+		// answer in GDPR.
 		if (System.Array.IndexOf(new string[]{"AT", "BE", "BG", "HR", "CY", "CZ", "DK", "EE", "FI", "FR", "DE", "GR", "HU", "IE", "IT", "LV", "LT", "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE", "GB"}, country) > -1) {
 			Debug.Log("GDPR: Country " + country + " is member of EU");
 			if (PlayerPrefs.GetInt("GDPR", 0) == 0) {
@@ -39,10 +39,10 @@ public class GDPRView : ViewScript
 	}
 
 	/// <summary>
-	/// Decline and OK store the same flag, so both only stop the prompt from returning.
+	/// Decline stores -1 and OK stores 1; either one stops the prompt from returning.
 	/// </summary>
 	public void DeclineButtonTapped() {
-		PlayerPrefs.SetInt("GDPR", 1);
+		PlayerPrefs.SetInt("GDPR", -1);
 		Hide();
 	}
 

@@ -63,14 +63,14 @@ public class LevelCellButtonScript : MonoBehaviour {
 			
 			if (levelstats.unlocked == 0) {
 				GameManager.instance.localDB.UnlockLevel(level_id, true);
+				this.UpdateCell(true, false);
 			} else if (levelstats.solved == 0) {
 				GameManager.instance.localDB.DidSolveLevel(level_id);
+				this.UpdateCell(true, true);
 			} else {
 				GameManager.instance.localDB.LockLevel(level_id);
+				this.UpdateCell(false, false);
 			}
-			// The cell is redrawn as unlocked and unsolved whichever step was applied, so the icon
-			// can differ from the stored state.
-			this.UpdateCell(true, false);
 		}
 		else {
 			if (unlocked) {

@@ -112,6 +112,9 @@ public class SkipButton : MonoBehaviour, IDragHandler {
 	}
 
     private void ResetButton() {
+        // A shrink still running would shrink the reset button again.
+        StopCoroutine("Shrink_CR");
+
         // reset position
         Vector2 pos = this.buttonTRN.anchorMin;
         pos.x = 0f;

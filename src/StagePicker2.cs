@@ -199,8 +199,8 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 			return;
 		}
 
-		//Move stage behind
-		pos.x = -(stageSections[unlockIndex - 1].rTRN.anchoredPosition.x - margin);
+		//Move stage behind, or stay on the first stage, which has none
+		pos.x = -(stageSections[Mathf.Max(0, unlockIndex - 1)].rTRN.anchoredPosition.x - margin);
 		rTRN.anchoredPosition = pos;
 
 		if (leftButton != null)
@@ -306,6 +306,7 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 			else
 			{
 				pos.x = aimPosX;
+				rTRN.anchoredPosition = pos;
 				UpdateButtons();
 			}
 		}

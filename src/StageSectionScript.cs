@@ -59,14 +59,15 @@ public class StageSectionScript : MonoBehaviour
 				// we unlock the first level in the new stage cause the current stage is unlocked
 				if (level_stats != null) {
 					level_stats = GameManager.instance.localDB.GetOrCreateLevelStats(level.id);
+					level_stats.unlocked = 1;
 				}
 				Debug.Log("Unlock first level in next stage");
 				GameManager.instance.localDB.UnlockLevel(level.id, true);
 				unlocked = true;
 			}
 
-			// Stored stats override the flags. With no stats row, the unlock above stands on
-			// screen.
+			// Stored stats, with the unlock just written, override the flags. With no stats row,
+			// the unlock above stands on screen.
 			if (level_stats != null) {
 				unlocked = level_stats.unlocked > 0;
                 solved = level_stats.solved > 0;

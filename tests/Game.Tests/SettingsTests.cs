@@ -71,7 +71,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Decline_is_offered_once_the_terms_were_opened_and_closes_the_consent_view()
+	public void Decline_is_offered_once_the_terms_were_opened_and_is_kept_apart_from_OK()
 	{
 		Player player = Game.Launch("--region", "FR");
 		Assert.False(GDPRView.instance.declineButton.activeSelf);
@@ -80,6 +80,9 @@ public class SettingsTests
 		player.Move("tap DeclineButton");
 
 		Assert.False(Game.Showing(GDPRView.instance));
-		Assert.Equal(1, PlayerPrefs.GetInt("GDPR", 0));
+		Assert.Equal(-1, PlayerPrefs.GetInt("GDPR", 0));
+
+		Player.Launch(player.options);
+		Assert.False(Game.Showing(GDPRView.instance));
 	}
 }

@@ -85,6 +85,19 @@ public class StageViewTests
 	}
 
 	[Fact]
+	public void Unlocking_the_first_stage_plays_its_unlock_on_its_own_card()
+	{
+		Player player = Game.Launch();
+
+		StageView.instance.Unlock(1);
+		player.Wait(2f);
+
+		Assert.Equal(0, StageView.instance.stagePicker.index);
+		Assert.False(Card(0).lockImage.gameObject.activeSelf);
+		Assert.True(Card(0).nextLevelButton.activeSelf);
+	}
+
+	[Fact]
 	public void A_stage_released_within_hours_counts_down()
 	{
 		Player player = Game.Launch();
