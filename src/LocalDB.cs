@@ -140,8 +140,13 @@ public class LocalDB
 
         string date_to_find = GameGlobals.streaming_db_date;
 
-        string tmpDbPath = "jar:file://" + Application.dataPath + "!/assets/" + databaseName;
-        if (!File.Exists(tmpDbPath))
+        // SQLite cannot open a file inside the APK, so the bundled database is read with WWW, as
+        // in the constructor, and opened from a copy.
+        string tmpDbPath = Application.persistentDataPath + "/tmp_" + databaseName;
+        WWW loadDB = new WWW(streamingPath);
+        while (!loadDB.isDone) { }
+        File.WriteAllBytes(tmpDbPath, loadDB.bytes);
+        if (loadDB.bytes.Length == 0)
         {
             output += "LocalDB: db was NOT in streamingPath\n";
         }
@@ -220,7 +225,8 @@ public class LocalDB
         // VACUUM rebuilds the local file after the bulk updates to reclaim free pages.
         ExecuteNonQuery("VACUUM");
         conn.Close();
-        output += "----- Updating the DB took:" + (int)(startTime - Time.time) + " seconds -----";
+        File.Delete(tmpDbPath);
+        output += "----- Updating the DB took:" + (int)(Time.time - startTime) + " seconds -----";
         Debug.Log(output);
     }
     
@@ -1208,7 +1214,10 @@ public class LocalDB
                         
         Debug.Log("query:" + query);
         ExecuteNonQuery(query);
-        UploadLevelStats(stats);
+        if (upload)
+        {
+            UploadLevelStats(stats);
+        }
         
     }
 
@@ -1644,7 +1653,7 @@ public class LocalDB
         }
         System.Version version_app_store = new System.Version(app_store_version);
         
-        if(new System.Version(Application.version).CompareTo(version_app_store) > 0)
+        if(new System.Version(Application.version).CompareTo(version_app_store) < 0)
         {
             Console.WriteLine("A new version is available in App Store:" + app_store_version);
             return true;

@@ -76,6 +76,7 @@ public class RSPostObject : UnityEngine.MonoBehaviour
 
 			if (www.isNetworkError || www.isHttpError) {
 				UnityEngine.Debug.Log ("<color=#770000>RSPOSTServer->Post: " + url + "</color>" + form.GetDebugURL() +  "\nFailed with error:" + www.error);
+				if(FailAction != null) FailAction (www, form);
 			} else {
 				
 				if(RSPostServer.debug)

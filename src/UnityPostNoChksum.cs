@@ -74,6 +74,7 @@ public class RSPostObjectNoChksum : UnityEngine.MonoBehaviour
 
 			if (www.isNetworkError || www.isHttpError) {
 				UnityEngine.Debug.Log ("<color=#770000>RSPOSTServer->Post: " + url + "</color>\nFailed with error:" + www.error);
+				if(FailAction != null) FailAction (www, form);
 			} else {
 				
 				if(RSPostServer.debug)

@@ -2142,7 +2142,9 @@ namespace DigIt
 		
 		Debug.Log ("Did upload level:"+json.ToString());
 		
-		levelData.level_id = json["level_id"].AsInt;
+		if(error == 0){
+			levelData.level_id = json["level_id"].AsInt;
+		}
 
 		isUploading = false;
 	}

@@ -87,6 +87,18 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
+	public void A_post_the_server_refuses_calls_its_fail_callback()
+	{
+		Player player = Launch();
+		int failed = 0;
+
+		RSPostServer.Post(server.Url + "unknown.php", new WWWFormWithChecksum(), null, (www, form) => failed++);
+		RSPostServerNoChksum.Post(server.Url + "unknown.php", new WWWForm(), null, (www, form) => failed++);
+
+		Until(player, () => failed == 2);
+	}
+
+	[Fact]
 	public void An_alert_sent_at_sign_in_shows_and_its_OK_opens_the_link()
 	{
 		File.WriteAllText(Path.Combine(content, "signin.json"), "{\"alert\":{\"title\":\"New levels\",\"body\":\"Update now\",\"ok_button_text\":\"Go\",\"ok_url\":\"https://www.example.com/dig/update\"}}");
