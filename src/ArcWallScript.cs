@@ -203,7 +203,7 @@ public class ArcWallScript : MonoBehaviour
 
 			// all slices for that layer
 			for (int globalSlice = 0; globalSlice <= slices; globalSlice++) {
-				angle = arcAngle * globalSlice * 1f / slices;
+				angle = arcAngle * globalSlice / slices;
 					
 				vertices [count] = new Vector3 (xOuter * Mathf.Cos (angle), xOuter * Mathf.Sin (angle), outer);
 				normals [count] = -Vector3.left;
@@ -227,7 +227,7 @@ public class ArcWallScript : MonoBehaviour
 
 		// collider
 		for (int globalSlice = 0; globalSlice <= slices; globalSlice++) {
-			angle = arcAngle * globalSlice * 1f / slices;
+			angle = arcAngle * globalSlice / slices;
 			zz = Mathf.Cos (angle);
 			xx = Mathf.Sin (angle);
 			polyColliderPoints [globalSlice] = new Vector2 (outerRadius * zz, outerRadius * xx);

@@ -26,7 +26,7 @@ public class FuseScript : MonoBehaviour
 		}
 
 		
-		float progress = 1.0f - 1.0f * step / (1.0f * explodeSteps);
+		float progress = 1.0f - 1.0f * step / explodeSteps;
 		rend.material.SetTextureOffset ("_MainTex", new Vector2 (1 - progress, 0));
 
 		float totalProgress = progress * (points.Length - 1);

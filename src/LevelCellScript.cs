@@ -85,7 +85,7 @@ public class LevelCellScript : LevelCellButtonScript
 		StopCoroutine("Hide_CR");
 		StopCoroutine("Show_CR");
 		// The stagger is 0.02 s per index, so index 10 waits 0.2 s.
-		StartCoroutine("Hide_CR", (float)waitIndex*0.02f);
+		StartCoroutine("Hide_CR", waitIndex*0.02f);
 		currentImage.gameObject.SetActive(false);
 	}
 
@@ -103,7 +103,7 @@ public class LevelCellScript : LevelCellButtonScript
 	public void Show(int waitIndex) {
 		StopCoroutine("Hide_CR");
 		StopCoroutine("Show_CR");
-		StartCoroutine("Show_CR", (float)waitIndex*0.02f);
+		StartCoroutine("Show_CR", waitIndex*0.02f);
 		currentImage.gameObject.SetActive(GameManager.instance.playerData.level_id == level_id);
 	}
 

@@ -26,7 +26,7 @@ public class PopupView : ViewScript {
 		this.body.text = bodyText;
 		this.okButtonText.text = acceptText;
 		this.acceptButtonLabel.text = acceptText;
-		this.illustrationImage.sprite = (Sprite)Resources.Load<Sprite>("Illustrations/" + illustrationName);
+		this.illustrationImage.sprite = Resources.Load<Sprite>("Illustrations/" + illustrationName);
 		this.acceptAction = acceptAction;
 
 		if(declineText != null){

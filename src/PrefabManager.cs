@@ -10,11 +10,11 @@ public class PrefabManager : MonoBehaviour {
     }
 
 	GameObject LoadPrefab(string name) {
-		Object prefab = Resources.Load<GameObject>(name);
+		GameObject prefab = Resources.Load<GameObject>(name);
 		if(prefab == null){
 			return null;
 		}
-		return (GameObject) prefab;
+		return prefab;
 	}
 
 	public GameObject getPrefab(string name) {

@@ -7,7 +7,7 @@ public class SeeSawScript : TrapDoorScript {
         if (Mathf.Abs(lastRotation - door.transform.eulerAngles.z) < .1) return;
         
         Debug.Log("trapdoor record: " + door.transform.eulerAngles.z + " index:"+index);
-        frame.pList.Add(new SolutionPlayback(PlaybackItem.obstacle, index, (Vector2)door.transform.position, door.transform.eulerAngles.z, PlaybackAction.Default));
+        frame.pList.Add(new SolutionPlayback(PlaybackItem.obstacle, index, door.transform.position, door.transform.eulerAngles.z, PlaybackAction.Default));
         lastPos = door.transform.position;
         lastRotation = door.transform.eulerAngles.z;
         

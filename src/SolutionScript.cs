@@ -129,7 +129,7 @@ public class SolutionScript : MonoBehaviour {
 			}
 			for (int i = 0; i < pointCollection.Count; ++i) {
 				if (i >= fromIndexTrue) {
-					Transform dot = Instantiate(dotPrefab) as Transform;
+					Transform dot = Instantiate(dotPrefab);
 					dot.position = new Vector3 (pointCollection [i].x, pointCollection [i].y, zPos);
 					dot.SetParent (transform);
 					objects.Add (dot);
@@ -137,7 +137,7 @@ public class SolutionScript : MonoBehaviour {
 			}
 			for (int i = 0; i < dragList.Count; ++i) {
 				if (i >= fromIndex) {
-					Transform tmp = Instantiate (linePointPrefab) as Transform;
+					Transform tmp = Instantiate (linePointPrefab);
 					tmp.SetParent (line.transform);
 					Vector2 pnt = dragList[i].ToVector2 ();
 					tmp.position = new Vector3(pnt.x, pnt.y, -1f);
@@ -196,13 +196,13 @@ public class SolutionScript : MonoBehaviour {
 				// The last entry is the drag start and the first is the drag end. The end arrow
 				// points away from the next point back toward the start.
 				if (j == pointCollection.Count-1) {
-					Transform s = Instantiate(startPrefab) as Transform;
+					Transform s = Instantiate(startPrefab);
 					s.position = new Vector3 (pointCollection [j].x, pointCollection [j].y, -0.5f);
 					objects.Add(s);
 				}
 				else
 				if (j == 0) {
-					Transform s = Instantiate(endPrefab) as Transform;
+					Transform s = Instantiate(endPrefab);
 					s.position = new Vector3 (pointCollection [j].x, pointCollection [j].y, -0.5f);
 					int k = j+1;
 					if (k > pointCollection.Count-1)
@@ -212,7 +212,7 @@ public class SolutionScript : MonoBehaviour {
 				}
 				else
 				if (j % 3 == 0) {
-					Transform d = Instantiate(dotPrefab) as Transform;
+					Transform d = Instantiate(dotPrefab);
 					d.position = new Vector3 (pointCollection [j].x, pointCollection [j].y, -0.5f);
 					objects.Add(d);
 				}

@@ -14,7 +14,7 @@ public class SplitterScript : MonoBehaviour {
             SplitterPart part = this.prefab;
             // The prefab reference is used as the first part, so the script needs to point at a
             // child instance rather than an asset.
-            if (i > 0) part = Instantiate(this.prefab) as SplitterPart;
+            if (i > 0) part = Instantiate(this.prefab);
 
             float rot = UnityEngine.Random.value * 360;
             // Distances ease out between 1 and radius, so the parts bunch up toward the outer

@@ -28,7 +28,7 @@ public class StageGridScript : MonoBehaviour
 
 		int i = 0;
 		foreach (Stage stage in stages) {
-			GameObject temp = Instantiate(prefab, transform) as GameObject;
+			GameObject temp = Instantiate(prefab, transform);
 			temp.name = "stage"+i;
 			StageSectionScript section_script = temp.GetComponent<StageSectionScript>();
 

@@ -45,7 +45,7 @@ public class StageSectionScript : MonoBehaviour
 		int i = 0;
 		LevelStats previousLevelStats = null;
         foreach (Level level in stage_levels) {
-            GameObject temp = Instantiate(levelCellPrefab, levelGrid.transform) as GameObject;
+            GameObject temp = Instantiate(levelCellPrefab, levelGrid.transform);
             temp.name = "level " + level.id;
 
             bool unlocked = false;

@@ -27,8 +27,8 @@ public class StarParticle : MonoBehaviour
         float perimeter = (rectTransform.rect.height + rectTransform.rect.width) * 2;
 
         //Figure out which direction the particle need to spawn'
-        float frameRight = rectTransform.rect.width * 1.0f / perimeter;
-        float frameBottom = rectTransform.rect.height * 1.0f / perimeter;
+        float frameRight = rectTransform.rect.width / perimeter;
+        float frameBottom = rectTransform.rect.height / perimeter;
 
         // The jitter can push value past 1; the last branch then extrapolates a little beyond the
         // corner.

@@ -19,7 +19,7 @@ public class StarParty : MonoBehaviour
         if (moveOnEnable)
         {
             RectTransform parent = GameView.instance.transform as RectTransform;
-            RectTransform canvas = UIManager.instance.canvasTransform as RectTransform;
+            RectTransform canvas = UIManager.instance.canvasTransform;
 
             transform.SetParent(parent);
             transform.localScale = Vector3.one;

@@ -37,14 +37,14 @@ public class TurbineScript : MonoBehaviour {
 	}
 
 	void SpawnAirParticle() {
-		GameObject temp = Instantiate (PrefabManager.instance.getPrefab("AirParticle")) as GameObject;
+		GameObject temp = Instantiate (PrefabManager.instance.getPrefab("AirParticle"));
 		temp.name = "Air Particle";
 		AirParticleScript script = temp.GetComponent<AirParticleScript>();
 		temp.transform.SetParent(GameManager.instance.obstaclesParent.transform);
 
 		// Particles spread up to 2 units either side along the turbine's right. randX is also
 		// passed to the particle.
-		float randX = 1.0f*Random.Range(-1.0f, 1.0f);
+		float randX = Random.Range(-1.0f, 1.0f);
 		script.transform.position = transform.position + transform.up*0.0f + (2.0f*randX)*transform.right;
 
 		float speed = 35.0f;

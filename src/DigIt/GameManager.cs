@@ -335,8 +335,8 @@ namespace DigIt
 					// Each soil cell is expanded into soilMultiple × soilMultiple sub-tiles;
 					// integer division maps sub-tile (i,j) back to its cell index in the row-major
 					// soilItems list (row j times soilColumns plus column i).
-					if(levelDataIn.soilItems[(int)(i/GameGlobals.soilMultiple) + (int)(j/GameGlobals.soilMultiple) * GameGlobals.soilColumns] == true){
-						GameObject poly = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity) as GameObject;
+					if(levelDataIn.soilItems[i/GameGlobals.soilMultiple + j/GameGlobals.soilMultiple * GameGlobals.soilColumns] == true){
+						GameObject poly = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity);
 						poly.name = "Poly";
 						Poly polyScript = poly.GetComponent<Poly>();
 						polyScript.transform.SetParent(soilParent.transform);
@@ -347,7 +347,7 @@ namespace DigIt
 						// 0.46) the bottom two sub-tile rows are duplicated two rows lower so the
 						// soil reaches the bottom edge.
 						if(j >= (int)(soilHeight) - 2 && aspect <= 0.5f){
-							GameObject poly2 = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity) as GameObject;
+							GameObject poly2 = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity);
 							poly2.name = "Poly";
 							polyScript = poly2.GetComponent<Poly>();
 							polyScript.transform.SetParent(soilParent.transform);
@@ -364,10 +364,10 @@ namespace DigIt
 				for(int j=0; j<GameGlobals.soilRows-1; j++){
 					// a/b are the cell and its right neighbour, c/d the cells above them; each
 					// pattern below picks the corner quadrant that gets a rounded cutout.
-					bool a = levelDataIn.soilItems[(int)(i + j * GameGlobals.soilColumns)];
-					bool c = levelDataIn.soilItems[(int)(i + (j+1) * GameGlobals.soilColumns)];
-					bool b = levelDataIn.soilItems[(int)(i+1 + j * GameGlobals.soilColumns)];
-					bool d = levelDataIn.soilItems[(int)(i+1 + (j+1) * GameGlobals.soilColumns)];
+					bool a = levelDataIn.soilItems[i + j * GameGlobals.soilColumns];
+					bool c = levelDataIn.soilItems[i + (j+1) * GameGlobals.soilColumns];
+					bool b = levelDataIn.soilItems[i+1 + j * GameGlobals.soilColumns];
+					bool d = levelDataIn.soilItems[i+1 + (j+1) * GameGlobals.soilColumns];
 
 					if(a == true && (c==false && b == false)){
 						// Corners sit at cell boundaries ((i+1)*8), pulled inward by 0.98 of the
@@ -401,7 +401,7 @@ namespace DigIt
 			for(int m=0;m<levelData.ballItems.Count;m++){
 				BallItem b = levelData.ballItems[m];
 				
-				GameObject ballObj = Instantiate(PrefabManager.instance.getPrefab("Ball")) as GameObject;
+				GameObject ballObj = Instantiate(PrefabManager.instance.getPrefab("Ball"));
 				ballObj.name = "Ball";
 				BallScript script = ballObj.GetComponent<BallScript>();
 				ballObj.transform.SetParent(ballsParent.transform);
@@ -413,7 +413,7 @@ namespace DigIt
 				script.Setup(b,m);
 				
 				// add basket
-				GameObject baskObj = Instantiate(PrefabManager.instance.getPrefab("Basket")) as GameObject;
+				GameObject baskObj = Instantiate(PrefabManager.instance.getPrefab("Basket"));
 				baskObj.name = "Basket";
 				baskObj.transform.SetParent(ballsParent.transform);
 				baskObj.transform.position = new Vector3(b.basketPos.x, b.basketPos.y, 2+z);
@@ -432,7 +432,7 @@ namespace DigIt
 					}
 				}else{
 					// extra hole for basket
-					CutRoundHoleAt((Vector2) (b.basketPos + new Vector2(0f, 0.85f)), 3.5f, false);
+					CutRoundHoleAt(b.basketPos + new Vector2(0f, 0.85f), 3.5f, false);
 				}
 				// test if level has been completed successfully
 				totalBalls++;
@@ -446,7 +446,7 @@ namespace DigIt
 			for(int n=0;n<levelData.obstacles.Count; n++){
 				Obstacle o = levelData.obstacles[n];
 				string objName = o.type.ToString();
-				GameObject theObject = Instantiate(PrefabManager.instance.getPrefab(objName)) as GameObject;
+				GameObject theObject = Instantiate(PrefabManager.instance.getPrefab(objName));
 				if(theObject == null){
 					Debug.Log("prefab not found:"+objName);
 					// A missing prefab stops building the remaining obstacles of this level.
@@ -496,7 +496,7 @@ namespace DigIt
 						theObject.transform.localScale = new Vector3(L,H,scale);
 						// Box mass grows with the average side: a 4×6 box weighs 0.22 × 5 = 1.1.
 						theObject.GetComponent<Rigidbody2D>().mass = 0.22f*(L+H)/2;
-						CutBoxHoleAt((Vector2) (o.pos + new Vector2(0f,0f)*bBig), new Vector2(L + 2*bBig, H + 2*bBig), o.rotation, false);
+						CutBoxHoleAt(o.pos + new Vector2(0f,0f)*bBig, new Vector2(L + 2*bBig, H + 2*bBig), o.rotation, false);
 						
 						// Thin boxes (shorter side under 5) use a smaller texture factor so the
 						// frame pieces stay proportionate.
@@ -543,7 +543,7 @@ namespace DigIt
 						theObject.GetComponent<Rigidbody2D>().mass = 0.22f*o.length;
 						
 						// add cutout
-						CutBoxHoleAt((Vector2) (o.pos + new Vector2(0f,0f)*bBig), new Vector2(o.length + 2f * bBig, o.length + 2f * bBig), o.rotation, false);
+						CutBoxHoleAt(o.pos + new Vector2(0f,0f)*bBig, new Vector2(o.length + 2f * bBig, o.length + 2f * bBig), o.rotation, false);
 						// This second assignment replaces the one above, so stone box mass scales
 						// with the area: side 3 gives 0.22 × 9 = 1.98.
 						theObject.GetComponent<Rigidbody2D>().mass = 0.22f*o.length*o.length;
@@ -560,7 +560,7 @@ namespace DigIt
 						theObject.transform.position = new Vector3(o.pos.x, o.pos.y,2);
 						theObject.transform.localScale = Vector3.one * r * 2;
 						theObject.GetComponent<Rigidbody2D>().mass = 1.43f * r;
-						CutRoundHoleAt((Vector2) o.pos, r + 0.3f);
+						CutRoundHoleAt(o.pos, r + 0.3f);
 										
 					break;
 					
@@ -578,10 +578,10 @@ namespace DigIt
 						// The trapdoor hinges at one end: the axis is moved half the length along
 						// the rotation direction.
 						axis += dir * o.length * 0.5f;
-						CutBoxHoleAt((Vector2) (o.pos + new Vector2(0f,0f)*bBig), new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
+						CutBoxHoleAt(o.pos + new Vector2(0f,0f)*bBig, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
 						
 						Vector2 pin = new Vector2(0.5f * o.length * Mathf.Cos(o.rotation / Mathf.Rad2Deg), 0.5f * o.length * Mathf.Sin(o.rotation / Mathf.Rad2Deg));
-						CutRoundHoleAt((Vector2) (o.pos + pin), 0.85f);
+						CutRoundHoleAt(o.pos + pin, 0.85f);
 						
 						theObject.transform.position = axis;
 						
@@ -618,8 +618,8 @@ namespace DigIt
 						saw.transform.localPosition = -axisOffset;
 						
 						Vector2 pin2 = -h * saw.transform.right;	
-						CutBoxHoleAt((Vector2) (o.pos + pin2), new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
-						CutRoundHoleAt((Vector2) o.pos, 0.85f);
+						CutBoxHoleAt(o.pos + pin2, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
+						CutRoundHoleAt(o.pos, 0.85f);
 
 						Material sawMat = saw.GetComponent<MeshRenderer>().material;
 						sawMat.SetTextureScale("_MainTex", new Vector2(o.length * 0.25f / 10f, 1f));
@@ -648,9 +648,9 @@ namespace DigIt
 						gPart1.transform.localScale = new Vector3(o.length,1,1);
 						gPart2.transform.localScale = new Vector3(o.length,1,1);
 
-						CutBoxHoleAt((Vector2) o.pos, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
-						CutBoxHoleAt((Vector2) o.pos, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation + 90, false);
-						CutRoundHoleAt((Vector2) o.pos, 0.85f);
+						CutBoxHoleAt(o.pos, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation, false);
+						CutBoxHoleAt(o.pos, new Vector2(o.length + 2*bBig, 1.2f + 2*bBig), o.rotation + 90, false);
+						CutRoundHoleAt(o.pos, 0.85f);
 
 						// set materials
 						Material mat1 = gPart1.GetComponent<MeshRenderer>().material;
@@ -674,14 +674,14 @@ namespace DigIt
 						
 						// cut box area maximum
 						Vector2 bumperOffset = theObject.transform.up * 0.5f;
-						CutBoxHoleAt((Vector2) (o.pos + bumperOffset), new Vector2(6f + 0*bBig, 2f + 0*bBig), o.rotation, false);
+						CutBoxHoleAt(o.pos + bumperOffset, new Vector2(6f + 0*bBig, 2f + 0*bBig), o.rotation, false);
 					break;
 					
 					case LevelData.ObstacleType.Turbine:
 						Vector3 pStart = new Vector3(o.pos.x,o.pos.y,4);
 						theObject.transform.position = pStart;
 						theObject.transform.eulerAngles = new Vector3(0,0,o.rotation);
-						CutRoundHoleAt((Vector2) o.pos, 3.6f);
+						CutRoundHoleAt(o.pos, 3.6f);
 					break;
 					
 					case LevelData.ObstacleType.CutHole:
@@ -707,7 +707,7 @@ namespace DigIt
 						theObject.transform.position = new Vector3(o.pos.x, o.pos.y,2);
 						theObject.transform.localScale = Vector3.one * r2 * 2;
 						theObject.GetComponent<Rigidbody2D>().mass = 1.2f * r2;
-						CutRoundHoleAt((Vector2) o.pos, r2 + 0.6f);
+						CutRoundHoleAt(o.pos, r2 + 0.6f);
 					break;
 					
 					case LevelData.ObstacleType.Star:
@@ -731,7 +731,7 @@ namespace DigIt
 							// get button pos from MainView
 							HeavyButtonScript heavy = theObject.GetComponent<HeavyButtonScript>();
 							buttonPos = MainView.instance.GetButtonPos(heavy.index);
-							CutRoundHoleAt((Vector2) buttonPos, o.radius * bs);
+							CutRoundHoleAt(buttonPos, o.radius * bs);
 						}
 						 
 						theObject.transform.position = new Vector3(buttonPos.x, buttonPos.y,2.9f);
@@ -1280,8 +1280,8 @@ namespace DigIt
         foreach (Vector2 vector in collider.points) {
 			
 			result.Add(new IntPoint(
-					scale * ((float)(pos.x + scaleUp * vector.x)),
-					scale * ((float)(pos.y + scaleUp * vector.y))
+					scale * (pos.x + scaleUp * vector.x),
+					scale * (pos.y + scaleUp * vector.y)
 				)
 			);
         }
@@ -1447,7 +1447,7 @@ namespace DigIt
 		for(int i=0;i<count;i++){
 			// First half circle around fromPos, starting perpendicular to the stroke direction;
 			// the second loop closes the capsule with the opposite half circle around toPos.
-			float winkel = (float) (Mathf.PI * i / count) + dir + (Mathf.PI/2);
+			float winkel = Mathf.PI * i / count + dir + (Mathf.PI/2);
 			
 			path.Add( new IntPoint(
 					scale * fromPos.x + radius * Mathf.Cos(winkel),
@@ -1457,7 +1457,7 @@ namespace DigIt
 		}
 			
 		for(int i=0;i<count;i++){
-			float winkel =  (float) (Mathf.PI * i / count) + dir + 1.5f * Mathf.PI;
+			float winkel =  Mathf.PI * i / count + dir + 1.5f * Mathf.PI;
 			path.Add( new IntPoint(
 					scale * toPos.x + radius * Mathf.Cos(winkel),
 					scale * toPos.y + radius * Mathf.Sin(winkel)
@@ -1473,17 +1473,17 @@ namespace DigIt
 		List<IntPoint> path = new List<IntPoint>(4);
 		// Corners of the box rotated by angle (degrees converted above), each scaled to Clipper
 		// integer space; order goes around the box so the polygon is not self-intersecting.
-		path.Add( new IntPoint(scale * ((float) (pos.x + 0.5f * size.x * Mathf.Cos(angle) - 0.5f * size.y * Mathf.Sin(angle))),
-					scale * ((float) (pos.y + 0.5f * size.x * Mathf.Sin(angle) + 0.5f * size.y * Mathf.Cos(angle))) ) );
+		path.Add( new IntPoint(scale * (pos.x + 0.5f * size.x * Mathf.Cos(angle) - 0.5f * size.y * Mathf.Sin(angle)),
+					scale * (pos.y + 0.5f * size.x * Mathf.Sin(angle) + 0.5f * size.y * Mathf.Cos(angle)) ) );
 					
-		path.Add( new IntPoint(scale * ((float) (pos.x - 0.5f * size.x * Mathf.Cos(angle) - 0.5f * size.y * Mathf.Sin(angle))),
-					scale * ((float) (pos.y - 0.5f * size.x * Mathf.Sin(angle) + 0.5f * size.y * Mathf.Cos(angle))) ) );
+		path.Add( new IntPoint(scale * (pos.x - 0.5f * size.x * Mathf.Cos(angle) - 0.5f * size.y * Mathf.Sin(angle)),
+					scale * (pos.y - 0.5f * size.x * Mathf.Sin(angle) + 0.5f * size.y * Mathf.Cos(angle)) ) );
 
-		path.Add( new IntPoint(scale * ((float) (pos.x - 0.5f * size.x * Mathf.Cos(angle) + 0.5f * size.y * Mathf.Sin(angle))),
-					scale * ((float) (pos.y - 0.5f * size.x * Mathf.Sin(angle) - 0.5f * size.y * Mathf.Cos(angle))) ) );
+		path.Add( new IntPoint(scale * (pos.x - 0.5f * size.x * Mathf.Cos(angle) + 0.5f * size.y * Mathf.Sin(angle)),
+					scale * (pos.y - 0.5f * size.x * Mathf.Sin(angle) - 0.5f * size.y * Mathf.Cos(angle)) ) );
 
-		path.Add( new IntPoint(scale * ((float) (pos.x + 0.5f * size.x * Mathf.Cos(angle) + 0.5f * size.y * Mathf.Sin(angle))),
-					scale * ((float) (pos.y + 0.5f * size.x * Mathf.Sin(angle) - 0.5f * size.y * Mathf.Cos(angle))) ) );
+		path.Add( new IntPoint(scale * (pos.x + 0.5f * size.x * Mathf.Cos(angle) + 0.5f * size.y * Mathf.Sin(angle)),
+					scale * (pos.y + 0.5f * size.x * Mathf.Sin(angle) - 0.5f * size.y * Mathf.Cos(angle)) ) );
 		
 		return path;
 	}
@@ -1512,7 +1512,7 @@ namespace DigIt
 				for(int i=0;i<count;i++){
 					// Ten points over a quarter circle starting at the given angle; the extra
 					// point added below closes the wedge at the outer corner.
-					float winkel = (float) (Mathf.PI/2 * i / count) + angleSe;
+					float winkel = Mathf.PI/2 * i / count + angleSe;
 					path.Add( new IntPoint( scale * pos.x + radius * Mathf.Cos(winkel), scale * pos.y + radius * Mathf.Sin(winkel)) );
 				}
 				
@@ -1593,7 +1593,7 @@ namespace DigIt
 				}
 
 			}else{
-				GameObject polyGo = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity) as GameObject;
+				GameObject polyGo = Instantiate(PrefabManager.instance.getPrefab("Poly"), new Vector3(0,0,0), Quaternion.identity);
 				polyGo.name = "Poly";
 				polyGo.transform.SetParent(soilParent.transform);
 				Poly newPoly = polyGo.GetComponent<Poly>();
@@ -1612,7 +1612,7 @@ namespace DigIt
 		
 			if(sandPixels > 0){
 				retVal = true;
-				GameObject obj = Instantiate(PrefabManager.instance.getPrefab("Splitter"),cutPosition,Quaternion.identity) as GameObject;
+				GameObject obj = Instantiate(PrefabManager.instance.getPrefab("Splitter"),cutPosition,Quaternion.identity);
 				SplitterScript split = obj.GetComponent<SplitterScript>();
 				split.Init(sandPixels, radius);
 				
@@ -1694,11 +1694,11 @@ namespace DigIt
 		
 		CutExplosionHoleAt(ball.transform.position,8f * ball.scale, 5.5f * ball.scale);
 		
-		GameObject explodeObj = Instantiate(PrefabManager.instance.getPrefab("Explosion"),ball.transform.position, Quaternion.identity) as GameObject;
+		GameObject explodeObj = Instantiate(PrefabManager.instance.getPrefab("Explosion"),ball.transform.position, Quaternion.identity);
 		explodeObj.GetComponent<Explosion>().Show(ball.scale);
 
 		// stars
-		GameObject starParty = Instantiate(PrefabManager.instance.getPrefab("BombParty"),ball.transform.position, Quaternion.identity) as GameObject;
+		GameObject starParty = Instantiate(PrefabManager.instance.getPrefab("BombParty"),ball.transform.position, Quaternion.identity);
 		starParty.GetComponent<StarParty>().Show(ball.scale);
 		levelObjects.Add(starParty);
 		
@@ -1718,11 +1718,11 @@ namespace DigIt
 		obstaclesParent.BroadcastMessage("BombDidExplode", bomb, SendMessageOptions.DontRequireReceiver);
 		ballsParent.BroadcastMessage("BombDidExplode", bomb);
 		
-		GameObject explodeObj = Instantiate(PrefabManager.instance.getPrefab("Explosion"),bomb.transform.position, Quaternion.identity) as GameObject;
+		GameObject explodeObj = Instantiate(PrefabManager.instance.getPrefab("Explosion"),bomb.transform.position, Quaternion.identity);
 		explodeObj.GetComponent<Explosion>().Show(bomb.scale);
 
 		// stars
-		GameObject starParty = Instantiate(PrefabManager.instance.getPrefab("BombParty"),bomb.transform.position, Quaternion.identity) as GameObject;
+		GameObject starParty = Instantiate(PrefabManager.instance.getPrefab("BombParty"),bomb.transform.position, Quaternion.identity);
 		starParty.GetComponent<StarParty>().Show(bomb.scale);
 		levelObjects.Add(starParty);
 		
@@ -1788,7 +1788,7 @@ namespace DigIt
 				Debug.Log ("balls left:"+ballsLeft);
 
 				// stars
-				GameObject go = Instantiate(PrefabManager.instance.getPrefab("GoalParty"),ball.transform.position,Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(PrefabManager.instance.getPrefab("GoalParty"),ball.transform.position,Quaternion.identity);
 				levelObjects.Add(go);
 				
 				// record goal in solution
@@ -1831,7 +1831,7 @@ namespace DigIt
 		}else if(UIManager.state == GameState.mainView){
 			// did hit cube
 			if(correctColor && levelData.level_id == mainMenuLevelID){
-				GameObject go = Instantiate(PrefabManager.instance.getPrefab("GoalParty"),ball.transform.position,Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(PrefabManager.instance.getPrefab("GoalParty"),ball.transform.position,Quaternion.identity);
 				levelObjects.Add(go);
 				
 				if(localDB.DidSolveLevel(levelData.level_id)){
