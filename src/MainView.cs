@@ -50,8 +50,7 @@ public class MainView : ViewScript{
 
 	public Color GetButtonColor(int index){
 		Button button = buttons[index];
-		Color color = button.transform.GetComponent<Image>().color;
-		return color;
+		return button.transform.GetComponent<Image>().color;
 	}
 
 	public void UpdateLogoDig(GameObject gameObj){

@@ -90,8 +90,7 @@ public class SkipButton : MonoBehaviour, IDragHandler {
 		float startY = pos.y;
 
 		while (elapsedTime < duration) {
-			float x = RSLerp.EaseInOutCubic (startY, targetY, elapsedTime, duration);
-			pos.y = x;
+			pos.y = RSLerp.EaseInOutCubic (startY, targetY, elapsedTime, duration);
 			trn.anchoredPosition = pos;
 
 			yield return new WaitForEndOfFrame ();

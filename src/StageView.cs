@@ -49,8 +49,7 @@ public class StageView : ViewScript
 
 		if (levelButton != null)
 		{
-			float cellPosY = 0;
-			cellPosY = levelButton.transform.localPosition.y;
+			float cellPosY = levelButton.transform.localPosition.y;
 			Debug.Log("levelButton position: " + cellPosY);
 			Transform levelTransform = levelButton.transform.parent;
 			cellPosY += levelTransform.localPosition.y;

@@ -42,9 +42,7 @@ public class ViewScript : MonoBehaviour {
         // Unscaled time keeps the fade running while the game is paused. Elapsed time is clamped
         // to the duration so the last eased value hits endAlpha exactly.
         while (elapsedTime < duration) {
-            float value = RSLerp.EaseInOut(startAlpha, endAlpha, elapsedTime, duration);
-
-            c.a = value;
+            c.a = RSLerp.EaseInOut(startAlpha, endAlpha, elapsedTime, duration);
             this.fade.color = c;
 
             yield return new WaitForEndOfFrame();

@@ -55,9 +55,7 @@ public class WWWFormWithChecksum
 
 	string GetFieldsAsParamString () {
 
-		string s = "";
-
-		return s + fields.ToString();
+		return fields.ToString();
 	}
 
 	public byte[] GetData()

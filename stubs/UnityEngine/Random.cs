@@ -49,8 +49,7 @@ namespace UnityEngine
 		// Both ends included
 		public static float Range(float min, float max)
 		{
-			float t = value;
-			return min + (max - min) * t;
+			return min + (max - min) * value;
 		}
 
 		// max excluded (when min > max, the range is (max, min])
