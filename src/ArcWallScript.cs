@@ -36,8 +36,8 @@ public class ArcWallScript : MonoBehaviour
 		float angle;
 		float outer;
 		float inner;
-		float zz;
-		float xx;
+		float x;
+		float y;
 		float z;
 		float xInner;
 		float xOuter;
@@ -228,10 +228,10 @@ public class ArcWallScript : MonoBehaviour
 		// collider
 		for (int globalSlice = 0; globalSlice <= slices; globalSlice++) {
 			angle = arcAngle * globalSlice / slices;
-			zz = Mathf.Cos (angle);
-			xx = Mathf.Sin (angle);
-			polyColliderPoints [globalSlice] = new Vector2 (outerRadius * zz, outerRadius * xx);
-			polyColliderPoints [(slices + 1) * 2 - 1 - globalSlice] = new Vector2 (innerRadius * zz, innerRadius * xx);
+			x = Mathf.Cos (angle);
+			y = Mathf.Sin (angle);
+			polyColliderPoints [globalSlice] = new Vector2 (outerRadius * x, outerRadius * y);
+			polyColliderPoints [(slices + 1) * 2 - 1 - globalSlice] = new Vector2 (innerRadius * x, innerRadius * y);
 		}
 
 		mesh.vertices = vertices;

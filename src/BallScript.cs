@@ -138,14 +138,14 @@ public class BallScript : MonoBehaviour {
 		if ( !belowBasket ) {
 			// A ball lies below its basket if any unfilled basket of its colour is higher than the
 			// ball.
-			float minY = transform.position.y;
+			float maxY = transform.position.y;
 			foreach ( BallItem ball in GameManager.instance.levelData.ballItems ) {
 				float basketY = ball.basketPos.y;
-				if ( !ball.isFull && ball.ballColor == ballItem.ballColor && basketY > minY ) {
-					minY = basketY;
+				if ( !ball.isFull && ball.ballColor == ballItem.ballColor && basketY > maxY ) {
+					maxY = basketY;
 				}
 			}
-			if ( minY > transform.position.y ) {
+			if ( maxY > transform.position.y ) {
 				belowBasket = true;
 				GameManager.instance.BallIsLost( false );
 			}

@@ -44,8 +44,8 @@ public class GameView : ViewScript
 		{
 			solutionButton.gameObject.SetActive(true);
 		}
- 		var tt = transform.GetComponentsInChildren<Transform>();
-        foreach (var child in tt)
+ 		var children = transform.GetComponentsInChildren<Transform>();
+        foreach (var child in children)
         {
             Debug.Log("游戏界面=" + child.name);
             if (child.name == "ShopButton")
@@ -106,7 +106,7 @@ public class GameView : ViewScript
 		Debug.Log("nextlevelID:" + nextLevelID);
 		var levelStats = GameManager.instance.localDB.GetLevelStats(GameManager.instance.playerData.level_id);
 		var nextLevelStats = GameManager.instance.localDB.GetLevelStats(nextLevelID);
-		bool unlocked = levelStats.solved > 0;
+		bool solved = levelStats.solved > 0;
 		return (nextLevelStats != null && nextLevelStats.unlocked == 0) || nextLevelStats == null;
 	}
 

@@ -16,15 +16,15 @@ public class HideUI : MonoBehaviour
 			return;
 		}
 
-		foreach (Image i in images) {
-			Color c = i.color;
+		foreach (Image image in images) {
+			Color c = image.color;
 			c.a = AdminSettingsView.instance.UIOn ? 1.0f : 0f;
-			i.color = c;
+			image.color = c;
 		}
-		foreach(Text i in labels) {
-			Color c = i.color;
+		foreach(Text label in labels) {
+			Color c = label.color;
 			c.a = AdminSettingsView.instance.UIOn ? 1.0f : 0f;
-			i.color = c;
+			label.color = c;
 		}
 	}
 }

@@ -23,15 +23,15 @@ public class IronBallScript : MonoBehaviour
 			moving = false;
 
 			if (!inBasket) {
-				foreach (BallItem r in DigIt.GameManager.instance.levelData.ballItems) {
-					Vector2 dif = (Vector2)transform.position - (r.basketPos + 0.67f * Vector2.up);
+				foreach (BallItem ball in DigIt.GameManager.instance.levelData.ballItems) {
+					Vector2 dif = (Vector2)transform.position - (ball.basketPos + 0.67f * Vector2.up);
 
 					// allow for a little margin, gap and cylinder radius included ~ 0.063..0.625
 					if (dif.magnitude < 0.15f) {
 						inBasket = true;
 						Debug.Log ("iron ball lands in cup");
 
-						r.isFull = true;
+						ball.isFull = true;
 
 						GameManager.instance.IronBallEnteredCup ();
                     }

@@ -32,14 +32,14 @@ public class LevelCompleteView : ViewScript
 	}
 
 	/// <summary>
-	/// With a positive nextStageIndex the continue button is hidden and the stage unlock shows
+	/// With a positive nextStageID the continue button is hidden and the stage unlock shows
 	/// instead; otherwise continue appears only when another level exists in this stage.
 	/// </summary>
-	public void Show(int level_id, int nextStageIndex, int solvedLevels) {
+	public void Show(int level_id, int nextStageID, int solvedLevels) {
 		if (AdminSettingsView.instance.UIOn) {
-			if (nextStageIndex > 0) {
+			if (nextStageID > 0) {
 				continueButton.gameObject.SetActive(false);
-				StageView.instance.Unlock(nextStageIndex);
+				StageView.instance.Unlock(nextStageID);
 			} else {
 				stageObject.SetActive(false);
 				var nextLevelID = GameManager.instance.localDB.FindNextLevelIDInStage(level_id, true);
@@ -101,24 +101,24 @@ public class LevelCompleteView : ViewScript
 
     if (!isZh)
     {
-        var tt = transform.GetComponentsInChildren<Transform>();
+        var children = transform.GetComponentsInChildren<Transform>();
 
-        for (int i = 0; i < tt.Length; ++i)
+        for (int i = 0; i < children.Length; ++i)
         {
-            if (tt[8].GetComponent<Text>().text == "下一关" && tt[4].GetComponent<Text>().text == "非常棒")
+            if (children[8].GetComponent<Text>().text == "下一关" && children[4].GetComponent<Text>().text == "非常棒")
             {
                 // Once both texts hold the Chinese strings, the flag stops this scan on later
                 // frames.
                 isZh = true;
                 break;
             }
-            if (tt[i].name == "Text" && i == 8)
+            if (children[i].name == "Text" && i == 8)
             {
-                tt[i].GetComponent<Text>().text = "下一关";
+                children[i].GetComponent<Text>().text = "下一关";
             }
-            if (tt[i].name == "Text" && i == 4)
+            if (children[i].name == "Text" && i == 4)
             {
-                tt[i].GetComponent<Text>().text = "非常棒";
+                children[i].GetComponent<Text>().text = "非常棒";
             }
         }
     }

@@ -857,16 +857,16 @@ public class LocalDB
 
         // Find older by me (created) level that has not been sent for review or released
         // find the level with the smallest level id and state not 2
-        Level nextLevel = _connection.Table<Level>()
+        Level prevLevel = _connection.Table<Level>()
             .Where(x => x.creator == creator_id && x.id < level_id && x.state < 2)            
             .OrderByDescending(x => x.id).FirstOrDefault();
 
-        if (nextLevel == null)
+        if (prevLevel == null)
         {
             return level_id;
         }
 
-        return nextLevel.id;
+        return prevLevel.id;
     }
 
     public LevelSolution GetLevelSolution(int level_id)
@@ -1532,10 +1532,10 @@ public class LocalDB
             PlayerPrefs.SetInt("ShowFPS", 0);
         }
         
-        int redeemed_solutions_in_github = userdata["redeem_solutions"].AsInt;
-        if (redeemed_solutions_in_github > 0)
+        int redeemed_solutions = userdata["redeem_solutions"].AsInt;
+        if (redeemed_solutions > 0)
         {
-            GameManager.instance.playerData.AddSolutions(redeemed_solutions_in_github);
+            GameManager.instance.playerData.AddSolutions(redeemed_solutions);
         }
 
         if (userdata["levelstats"] != null)

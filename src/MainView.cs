@@ -71,27 +71,27 @@ public class MainView : ViewScript{
 		rt.anchoredPosition = pos / scaleFactor;
 		rt.eulerAngles = gameObj.transform.eulerAngles;
 	}
-	private bool flag1 = false;
-	private bool flag2 = false;
-	private bool flag3 = false;
+	private bool shopButtonHidden = false;
+	private bool playLabelSet = false;
+	private bool levelsLabelSet = false;
 
 	// Update is called once per frame
 	void Update () {
 
-		if (!flag1 || !flag2 || !flag3) {
+		if (!shopButtonHidden || !playLabelSet || !levelsLabelSet) {
 			Transform[] components = instance.GetComponentsInChildren<Transform> ();
 			for (int i = 0; i < components.Length; i++) {
 				if (components [i].name == "ShopButton") {
 					components [i].gameObject.SetActive (false);
-					flag1 = true;
+					shopButtonHidden = true;
 				}
 				if (i == 6 && components [i].name == "Text") {
 					components [i].GetComponent<Text> ().text = "开始";
-					flag2 = true;
+					playLabelSet = true;
 				}
 				if (i == 10 && components [i].name == "Text") {
 					components [i].GetComponent<Text> ().text = "关卡";
-					flag3 = true;
+					levelsLabelSet = true;
 				}
 			}
 		}

@@ -7,18 +7,18 @@ public class RSRandom
 
 	public static int Random(int n)
 	{	
-		return Mathf.FloorToInt (NextDouble () * (n + 1));
+		return Mathf.FloorToInt (NextFloat () * (n + 1));
 	}
 
 	public static float Value(float n = 1f)
 	{	
-		return NextDouble () * n;
+		return NextFloat () * n;
 	}
 
 	public static int Range(int min, int max, bool include = false)
 	{
 		// include adds one slot so max itself can be returned.
-		return Mathf.FloorToInt (NextDouble () * (max - min + (include?1:0))) + min;
+		return Mathf.FloorToInt (NextFloat () * (max - min + (include?1:0))) + min;
 	}
 
 	public static void SetSeed(int newSeed)
@@ -46,7 +46,7 @@ public class RSRandom
 		return Generate ();
 	}
 	// 产生0~1之间的小数
-	static float NextDouble()
+	static float NextFloat()
 	{
 		// The top 24 bits fit a float exactly, so the largest value stays below 1.
 		return (Generate () >> 7) / 16777216.0f;

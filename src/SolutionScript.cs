@@ -165,27 +165,27 @@ public class SolutionScript : MonoBehaviour {
 			float distMin = 1.2f;
 			int iLast = Mathf.Max (0, dragList.Count-1);
 			Vector2 last = dragList [iLast].ToVector2 ();
-			Vector2 i = dragList [fromIndex].ToVector2 ();
+			Vector2 point = dragList [fromIndex].ToVector2 ();
 			List<Vector2> pointCollection = new List<Vector2>();
 			pointCollection.Add (last);
 
 			// Walking backwards from the end keeps points that are more than 1.2 apart, so
 			// pointCollection runs from the end to the start.
 			for (int j = dragList.Count-1; j > fromIndex; --j) {
-				i = dragList [j].ToVector2 ();
-				float dist = (i - last).magnitude;
+				point = dragList [j].ToVector2 ();
+				float dist = (point - last).magnitude;
 				if (dist > distMin) {
-					last = i;
+					last = point;
 					pointCollection.Add (last);
 				}
 			}
-			i = dragList [fromIndex].ToVector2();
-			pointCollection.Add (i);
+			point = dragList [fromIndex].ToVector2();
+			pointCollection.Add (point);
 
 			// The point next to the start is removed if it sits within distMin of it, so the start
 			// marker does not overlap a neighbour.
 			if (pointCollection.Count-2 >= 0) {
-				if ((pointCollection[pointCollection.Count-2]-i).magnitude < distMin) {
+				if ((pointCollection[pointCollection.Count-2]-point).magnitude < distMin) {
 					pointCollection.RemoveAt(pointCollection.Count-2);
 				}
 			}

@@ -21,11 +21,11 @@ public class SplitterScript : MonoBehaviour {
             // edge.
             float dist = RSLerp.EaseOutQuad(1f, radius, UnityEngine.Random.value, 1f);
             // The random z depth spreads the parts between 0.5 and 9.5.
-            float CPUtest = 5 + UnityEngine.Random.Range(-range/2,range/2);
+            float depth = 5 + UnityEngine.Random.Range(-range/2,range/2);
 			
             part.transform.SetParent(this.transform);
             part.transform.eulerAngles = Vector3.forward * rot;
-            part.transform.localPosition = Vector3.right * RSMath.Cos(rot) * dist + Vector3.up * RSMath.Sin(rot) * dist + Vector3.forward * CPUtest;
+            part.transform.localPosition = Vector3.right * RSMath.Cos(rot) * dist + Vector3.up * RSMath.Sin(rot) * dist + Vector3.forward * depth;
             part.Init(UnityEngine.Random.Range(0.4f, 0.8f), lifetime);
         }
     }

@@ -260,17 +260,17 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 	{
 		free = true;
 
-		float minimalPosition = 10000;
+		float minimalDistance = 10000;
 		int closestIndex = index;
 
 		for (int i = 0; i < stageSections.Count; i++)
 		{
 			// Projects the release point ahead by speed times 13, so a quick flick lands on a
 			// further card.
-			float pos2Find = Mathf.Abs((stageSections[i].rTRN.anchoredPosition.x - margin) + pos.x + speedFactor * speedX);
-			if (pos2Find < minimalPosition)
+			float distance = Mathf.Abs((stageSections[i].rTRN.anchoredPosition.x - margin) + pos.x + speedFactor * speedX);
+			if (distance < minimalDistance)
 			{
-				minimalPosition = pos2Find;
+				minimalDistance = distance;
 				closestIndex = i;
 			}
 		}

@@ -46,10 +46,10 @@ public class StageScript : MonoBehaviour
 
 	void Start() {
 		// Every child named "Text" under the next-level button gets the fixed Chinese label.
-		Transform[] temp_array = nextLevelButton.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < temp_array.Length; i++) {
-            if (temp_array[i].name == "Text") {
-                temp_array[i].GetComponent<Text>().text = "下一关";
+		Transform[] children = nextLevelButton.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < children.Length; i++) {
+            if (children[i].name == "Text") {
+                children[i].GetComponent<Text>().text = "下一关";
             }
         }
     }

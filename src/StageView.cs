@@ -29,12 +29,12 @@ public class StageView : ViewScript
 		StartCoroutine("ScrollToCell_CR");
 	}
 
-	public void Unlock(int stageIndex)
+	public void Unlock(int stageID)
 	{
 		base.Show();
 
 		stagePicker.Init();
-		stagePicker.Unlock(stageIndex);
+		stagePicker.Unlock(stageID);
 	}
 
 	public void ScrollToCell(LevelCellButtonScript levelButton)

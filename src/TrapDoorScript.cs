@@ -88,10 +88,9 @@ public class TrapDoorScript : ObstacleScript
 	{
 		Debug.Log("here");
 		Vector3 rVec = transform.position - bomb.transform.position;
-		// The value is a plain distance, not squared; it is floored at 6 times the bomb scale to
-		// limit the push from a close blast.
-		float sqrDistance = rVec.magnitude;
-		if (sqrDistance < 6 * bomb.scale) sqrDistance = 6 * bomb.scale;
+		// The distance is floored at 6 times the bomb scale to limit the push from a close blast.
+		float distance = rVec.magnitude;
+		if (distance < 6 * bomb.scale) distance = 6 * bomb.scale;
 
 		const float kForce = 3;
 
@@ -103,7 +102,7 @@ public class TrapDoorScript : ObstacleScript
 			// The force is applied off the hinge along the door's length so the door swings rather
 			// than sliding.
 			Vector2 pos = transform.position - door.transform.right * door.transform.localScale.x;
-			rb.AddForceAtPosition(kForce * GameGlobals.bombForce * bomb.scale * rVec.normalized / sqrDistance, pos, ForceMode2D.Impulse);
+			rb.AddForceAtPosition(kForce * GameGlobals.bombForce * bomb.scale * rVec.normalized / distance, pos, ForceMode2D.Impulse);
 		}
 	}
 }

@@ -484,7 +484,7 @@ namespace DigIt
 					case LevelData.ObstacleType.Box:
 					
 						float boxFrameWidth = 0.5f;
-						float scale = 9f;
+						float depth = 9f;
 						
 						// texture scale
 						float tScale = 3f;	// real texture scale = 3f;
@@ -493,7 +493,7 @@ namespace DigIt
 						float L = Mathf.Max(o.length, 1f);
 						float H = Mathf.Max(o.height, 1f);
 						
-						theObject.transform.localScale = new Vector3(L,H,scale);
+						theObject.transform.localScale = new Vector3(L,H,depth);
 						// Box mass grows with the average side: a 4×6 box weighs 0.22 × 5 = 1.1.
 						theObject.GetComponent<Rigidbody2D>().mass = 0.22f*(L+H)/2;
 						CutBoxHoleAt(o.pos + new Vector2(0f,0f)*bBig, new Vector2(L + 2*bBig, H + 2*bBig), o.rotation, false);
@@ -515,7 +515,7 @@ namespace DigIt
 						
 						// back
 						Transform t0 = theObject.transform.GetChild(0);
-						t0.localScale = new Vector3(1-boxFrameWidth/L, 1-boxFrameWidth/H, 1 - boxFrameWidth/scale);
+						t0.localScale = new Vector3(1-boxFrameWidth/L, 1-boxFrameWidth/H, 1 - boxFrameWidth/depth);
 						Material boxMat = t0.GetComponent<MeshRenderer>().material;
 						
 						boxMat.SetTextureScale("_MainTex", new Vector2(o.length * tScaleFactor * 3f / 400,o.height * tScaleFactor * 3f / 400));
@@ -1188,13 +1188,13 @@ namespace DigIt
 			if(dragList.Count > 0 && solutionDragIndex < dragList.Count){
 				
 				// look ahead until threshold reached
-				float speed = 0;
+				float mismatch = 0;
 
 				wposStart = dragList[solutionDragIndex].ToVector2();
 				
 				// Consumes recorded points as long as both the start and the current finger stay
 				// within 3 units of the path; the 10000 cap bounds the loop.
-				for(int i=0;speed < 3 && solutionDragIndex < dragList.Count && i<10000;i++){
+				for(int i=0;mismatch < 3 && solutionDragIndex < dragList.Count && i<10000;i++){
 					Vector2 p = dragList[solutionDragIndex].ToVector2();
 					Vector2 p2 = p;
 					if(solutionDragIndex + 1 < dragList.Count){
@@ -1203,13 +1203,13 @@ namespace DigIt
 					
 					float misStart = (p - wposStart).magnitude;
 					float misEnd = (p2 - lastPos).magnitude;
-					speed = Mathf.Max(misStart, misEnd);
+					mismatch = Mathf.Max(misStart, misEnd);
 					
-					if(speed < 3){
+					if(mismatch < 3){
 						if(solutionDragIndex < dragList.Count)
 							solutionDragIndex++;
-						bool combo1 = CutRoundedLine(p, p2, GameGlobals.cutRadius, OptimizeFPS.instance.isHighEnd);
-						tutHand.SetBool("Pressed", combo1);
+						bool somethingWasCut = CutRoundedLine(p, p2, GameGlobals.cutRadius, OptimizeFPS.instance.isHighEnd);
+						tutHand.SetBool("Pressed", somethingWasCut);
 					}else if(i == 0){
 						// wait for now until pos is close enough
 						return;
@@ -1224,9 +1224,9 @@ namespace DigIt
 				tutHand.Play(AdminSettingsView.instance.tutHand.ToString());	
 			}
 
-			bool combo2 = CutRoundedLine(wposStart, lastPos, GameGlobals.cutRadius, OptimizeFPS.instance.isHighEnd);
+			bool somethingWasCut = CutRoundedLine(wposStart, lastPos, GameGlobals.cutRadius, OptimizeFPS.instance.isHighEnd);
 
-			tutHand.SetBool("Pressed", combo2);
+			tutHand.SetBool("Pressed", somethingWasCut);
 		}
 	}
 	
@@ -1291,8 +1291,8 @@ namespace DigIt
 	
 	void Update(){
 		
-		int ctC = Input.touchCount;
-		for(int i=0;i<ctC;i++){
+		int touchCount = Input.touchCount;
+		for(int i=0;i<touchCount;i++){
 			Touch touch = Input.GetTouch(i);
 			HandleTouch(touch);
 		}
