@@ -656,7 +656,7 @@ public class LocalDB
     }
 
     /// <summary>
-    /// A missing level falls back to level 1000. Leveldata that parses to null gives an empty
+    /// A missing level falls back to the first level. Leveldata that parses to null gives an empty
     /// LevelData, and a zero level_id inside the data is replaced by the requested id.
     /// </summary>
     public LevelData GetLevelDataForID(int level_id)
@@ -665,7 +665,7 @@ public class LocalDB
         if (level == null)
         {
             Debug.Log("problem, level not found:" + level_id);
-            level_id = 1000;
+            level_id = GameGlobals.first_level_id;
             level = _connection.Table<Level>().Where(x => x.id == level_id).FirstOrDefault();
         }
        

@@ -265,10 +265,10 @@ namespace DigIt
 			timeSpent = 0f;
 			
 			LocalDB.Level level = localDB.GetLevelForID(level_id);
-			// Unknown ids fall back to level 1000.
+			// Unknown ids fall back to the first level.
 			if(level == null){
 				Debug.Log("problem, level not found:"+level_id);
-				level_id = 1000;
+				level_id = GameGlobals.first_level_id;
 				level = localDB.GetLevelForID(level_id);
 			}
 			
