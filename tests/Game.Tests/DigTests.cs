@@ -3,7 +3,7 @@ using DigIt;
 using UnityEngine;
 using Xunit;
 
-// Dig: a finger stroke cuts the soil along its way, bursts sand and counts the time spent on the level.
+// A finger stroke cuts the soil along its way, bursts sand and counts the time spent on the level.
 public class DigTests
 {
 	[Fact]

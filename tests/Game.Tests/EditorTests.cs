@@ -2,7 +2,7 @@ using DigIt;
 using UnityEngine;
 using Xunit;
 
-// Job 12: in the editor, recording a solution with a finger and ending it stores it for the level.
+// In the editor, recording a solution with a finger and ending it stores it for the level.
 public class EditorTests
 {
 	[Fact]

@@ -4,7 +4,7 @@ using DigIt;
 using UnityEngine;
 using Xunit;
 
-// Hint and Complete: the stored solution plays back under a finger that traces it, and a level whose balls
+// The stored solution plays back under a finger that traces it, and a level whose balls
 // reach their baskets is solved, opening the next level or stage.
 public class HintTests
 {

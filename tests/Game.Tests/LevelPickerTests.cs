@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 13: the LevelPicker scene saves the level its slider sets, and Play loads the Main scene.
+// The LevelPicker scene saves the level its slider sets, and Play loads the Main scene.
 public class LevelPickerTests
 {
 	[Fact]

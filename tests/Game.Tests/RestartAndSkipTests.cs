@@ -3,7 +3,7 @@ using DigIt;
 using UnityEngine;
 using Xunit;
 
-// Restart and Skip: restarts are counted and paid for with interstitials, and the skip cohorts get a skip button.
+// Restarts are counted and paid for with interstitials, and the skip cohorts get a skip button.
 public class RestartAndSkipTests
 {
 	[Fact]

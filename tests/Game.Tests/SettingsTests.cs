@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 9 to 11: the settings toggles kept across launches, the shop's products and an unpaid purchase, the GDPR consent.
+// The settings toggles kept across launches, the shop's products and an unpaid purchase, the GDPR consent.
 public class SettingsTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System;
 using DigIt;
 using Xunit;
 
-// Job 8: the stage view's cards and level cells, moving between stages, and a tap on a cell.
+// The stage view's cards and level cells, moving between stages, and a tap on a cell.
 public class StageViewTests
 {
 	static Player OpenStages()

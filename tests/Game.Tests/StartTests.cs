@@ -4,7 +4,7 @@ using DigIt;
 using UnityEngine;
 using Xunit;
 
-// Launch and Play: the game starts on the main view over the menu level, and Play builds a level from its data.
+// The game starts on the main view over the menu level, and Play builds a level from its data.
 public class StartTests
 {
 	[Fact]
