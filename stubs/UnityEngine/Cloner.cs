@@ -30,9 +30,9 @@ namespace UnityEngine
 				return copy;
 			}
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			var pairs = new List<Component>();
-			GameObject root = CopyTree(source, map, pairs);
-			foreach (Component c in pairs)
+			var sources = new List<Component>();
+			GameObject root = CopyTree(source, map, sources);
+			foreach (Component c in sources)
 				CopyFields(c, map[c], c.GetType(), map, 0);
 			root.name = source.name + "(Clone)";
 			Transform rt = root.m_Transform;
@@ -50,7 +50,7 @@ namespace UnityEngine
 			return (Object)map[original];
 		}
 
-		static GameObject CopyTree(GameObject src, Dictionary<object, object> map, List<Component> pairs)
+		static GameObject CopyTree(GameObject src, Dictionary<object, object> map, List<Component> sources)
 		{
 			GameObject dst = new GameObject(src.name, true);
 			dst.layer = src.layer;
@@ -64,7 +64,7 @@ namespace UnityEngine
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
 				dst.Attach(n);
 				map[c] = n;
-				pairs.Add(c);
+				sources.Add(c);
 				if (c is Behaviour b)
 					((Behaviour)n).m_Enabled = b.m_Enabled;
 			}
@@ -74,7 +74,7 @@ namespace UnityEngine
 			dt.m_LocalScale = st.m_LocalScale;
 			foreach (Transform child in st.children)
 			{
-				GameObject cc = CopyTree(child.m_GameObject, map, pairs);
+				GameObject cc = CopyTree(child.m_GameObject, map, sources);
 				cc.m_Transform.m_Parent = dt;
 				dt.children.Add(cc.m_Transform);
 			}
