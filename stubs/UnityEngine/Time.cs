@@ -22,8 +22,6 @@ namespace UnityEngine
 			set { fixedStep = value; }
 		}
 
-		public static float fixedUnscaledDeltaTime { get { return fixedStep; } }
-
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
