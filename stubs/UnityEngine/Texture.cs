@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (not the engine itself): textures, whose pixels are kept in memory.
 using System;
+using System.IO;
+using StbImageWriteSharp;
 
 namespace UnityEngine
 {
@@ -62,23 +64,24 @@ namespace UnityEngine
 				}
 		}
 
-		// Not a JPEG: no encoder is served, so this is a plain encoding of the pixels:
-		// "RAW" width height (int32 little-endian) then R G B bytes row by row. quality is ignored.
+		// A JPEG of the pixels at the given quality, top row first, written by StbImageWriteSharp
 		public byte[] EncodeToJPG(int quality)
 		{
-			byte[] bytes = new byte[11 + pixels.Length * 3];
-			bytes[0] = (byte)'R';
-			bytes[1] = (byte)'A';
-			bytes[2] = (byte)'W';
-			BitConverter.GetBytes(w).CopyTo(bytes, 3);
-			BitConverter.GetBytes(h).CopyTo(bytes, 7);
-			for (int i = 0; i < pixels.Length; i++)
+			byte[] rgb = new byte[pixels.Length * 3];
+			for (int y = 0; y < h; y++)
+				for (int x = 0; x < w; x++)
+				{
+					Color c = pixels[(h - 1 - y) * w + x];
+					int i = (y * w + x) * 3;
+					rgb[i] = ToByte(c.r);
+					rgb[i + 1] = ToByte(c.g);
+					rgb[i + 2] = ToByte(c.b);
+				}
+			using (var stream = new MemoryStream())
 			{
-				bytes[11 + i * 3] = ToByte(pixels[i].r);
-				bytes[12 + i * 3] = ToByte(pixels[i].g);
-				bytes[13 + i * 3] = ToByte(pixels[i].b);
+				new ImageWriter().WriteJpg(rgb, w, h, ColorComponents.RedGreenBlue, stream, quality);
+				return stream.ToArray();
 			}
-			return bytes;
 		}
 
 		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
